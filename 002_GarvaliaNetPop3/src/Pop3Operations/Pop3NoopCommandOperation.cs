@@ -1,0 +1,34 @@
+using System;
+
+using Garvalia.Operations;
+
+using Garvalia.Net.RFC;
+
+namespace Garvalia.Net.Pop3.Pop3Operations
+{
+	/// <summary>
+	/// Pop3NoopCommandOperation の概要の説明です。
+	/// </summary>
+	public class Pop3NoopCommandOperation : CustomOperationBase
+	{
+		#region Methods
+
+		/// <summary>
+		/// Sends NOOP and stores the reply. It takes no parameters.
+		/// </summary>
+		public override void Operate( Garvalia.Operations.IOperatable opr )
+		{
+			Pop3Client client = opr as Pop3Client;
+
+			if ( null == client )
+			{
+				throw new NotSupportedException( Garvalia.StringProvider.GetString( "1040110020" ) );
+			}
+
+			IResponseMessage response = client.SendReceive( new Pop3Request( "Noop\r\n" ) );
+			
+			SetResult( response );
+		}
+		#endregion
+	}
+}

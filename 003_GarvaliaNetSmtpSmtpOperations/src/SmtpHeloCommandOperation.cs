@@ -1,0 +1,42 @@
+using System;
+using System.Text;
+using System.Net.Mail;
+using Garvalia.Operations;
+using Garvalia.Net.RFC;
+
+namespace Garvalia.Net.Smtp.SmtpOperations
+{
+	/// <summary>
+	/// SmtpHeloCommand の概要の説明です。
+	/// </summary>
+	public class SmtpHeloCommandOperation : StateableOperationBase
+	{
+		public override void Operate(IOperatable opr)
+		{
+			object[] parameters = GetParameters();
+			string localHost = null;
+			if (parameters != null
+				&& parameters.Length > 0
+				&& parameters[0] is string)
+			{
+				localHost = (string)parameters[0];
+			}
+			SmtpClient client = opr as SmtpClient;
+			if (client == null)
+			{
+				throw new NotSupportedException(
+					StringProvider.GetString("1040110020"));
+			}
+			localHost = client.LocalHost;
+			if (localHost != null && localHost.Length > 0)
+			{
+				localHost = " " + localHost;
+			}
+			string nl = "\r\n";
+			IResponseMessage response 
+				= client.SendReceive(
+				new SmtpRequest(string.Format("HELO{0}" + nl,localHost)));
+			SetResult(response);
+		}
+	}
+}

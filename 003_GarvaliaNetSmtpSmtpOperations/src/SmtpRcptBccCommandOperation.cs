@@ -1,0 +1,42 @@
+using System;
+using System.Text;
+using System.Net.Mail;
+using Garvalia.Operations;
+using Garvalia.Net.RFC;
+
+namespace Garvalia.Net.Smtp.SmtpOperations
+{
+	/// <summary>
+	/// SmtpRcptBccCommandOperation の概要の説明です。
+	/// </summary>
+	public class SmtpRcptBccCommandOperation : StateableOperationBase
+	{
+		public override void Operate(IOperatable opr)
+		{
+			SmtpClient client = opr as SmtpClient;
+			object[] parameters = GetParameters();
+			string bccAddress = null;
+			if (parameters.Length == 1 && parameters[0] is string)
+			{
+				bccAddress = (string)parameters[0];
+			}
+
+			if (client == null)
+			{
+				throw new NotSupportedException(
+					StringProvider.GetString("1040110020"));
+			}
+			if (bccAddress != null)
+			{
+				IResponseMessage response = client.SendReceive(
+					new SmtpRequest("RCPT TO: " + bccAddress + "\r\n"));
+				SetResult(response);
+			}
+			else
+			{
+				throw new SmtpException(
+					StringProvider.GetString("5740110002"));
+			}
+		}
+	}
+}
