@@ -1097,7 +1097,7 @@ namespace Garvalia
 		/// <summary>
 		/// ByteBufferを破棄し、関連するStreamを開放します。 
 		/// </summary>
-		void IDisposable.Dispose()
+		public void Dispose()
 		{
 			// A stream is only disposed when this buffer owns it; otherwise the caller keeps it
 			// open.

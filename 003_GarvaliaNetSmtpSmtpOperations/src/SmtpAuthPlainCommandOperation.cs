@@ -1,7 +1,6 @@
 using System;
 
 using Garvalia.Operations;
-using Garvalia.Xml;
 using Garvalia.Net.Smtp;
 using Garvalia.Net.RFC;
 using Garvalia.Net.RFC.MIME;

@@ -3,7 +3,6 @@ using System.Net.Sockets;
 using System.Text;
 using Garvalia.Operations;
 using Garvalia.Net.RFC.MIME;
-using Garvalia.Xml;
 using Garvalia.Net.RFC;
 using System.Net.Mail;
 

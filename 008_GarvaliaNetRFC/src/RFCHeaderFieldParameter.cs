@@ -3,7 +3,6 @@ namespace Garvalia.Net.RFC
 	using System;
 	using System.Text;
 	using System.Runtime.Serialization;
-	using Garvalia.Diagnostics;
 	using Garvalia.Net.RFC;
 	using Garvalia.Operations;
 

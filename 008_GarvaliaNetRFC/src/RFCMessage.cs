@@ -4,7 +4,6 @@ namespace Garvalia.Net.RFC
 	using System.Text;
 	using System.Runtime.Serialization;
 	using Garvalia;
-	using Garvalia.Data;
 	using Garvalia.Operations;
 
 

@@ -1,5 +1,4 @@
 namespace Garvalia.Net.RFC {
-	using Garvalia.Diagnostics;
 	using Garvalia.Net.RFC.Entities;
 	using System;
 	using System.Runtime.Serialization;

@@ -31,6 +31,21 @@ namespace Garvalia.Net.RFC
     /// </summary>
     ParseQuotedPair=8,
 
+    /// <summary>
+    /// エスケープ文字を解消します
+    /// </summary>
+    ParseEscapedChar=0x10,
+
+    /// <summary>
+    /// Quoted-Printable 文字列を解消します
+    /// </summary>
+    ParseQuotedPrintable=0x20,
+
+    /// <summary>
+    /// すべての解析を行います
+    /// </summary>
+    ParseAll=ParseFolding+ParseComment+ParseQuotedString+ParseQuotedPair+ParseEscapedChar+ParseQuotedPrintable,
+
 		/// <summary>
 		/// ローカル部のみを解析します。
 		/// </summary>

@@ -4,7 +4,6 @@ namespace Garvalia.Net.RFC
 	using System.Runtime.Serialization;
 	using System.Collections;
 	using System.Text;
-	using Garvalia.Diagnostics;
 	using Garvalia.Operations;
 
 	/// <summary>

@@ -127,7 +127,7 @@ namespace Garvalia.Net.RFC
 								needsQuote = true;
 							}
 							//また、文字列中の"CRLF"、"リニアホワイトスペース"などの文字
-							if(buffer.FindAny(RFCAscii.LWSP_char) != -1 || buffer.FindAny(RFCAscii.Specials) != -1)
+							if(buffer.FindAny(RFCAscii.LWSP_char, 0) != -1 || buffer.FindAny(RFCAscii.Specials, 0) != -1)
 							{
 								needsQuote = true;
 							}
@@ -136,7 +136,7 @@ namespace Garvalia.Net.RFC
 							{
 								// The opening quote goes in at the front and the closing one is
 								// appended, so "a b" becomes "\"a b\"" with two added bytes.
-								buffer.Insert(new byte[]{Ascii.DoubleQuote});
+								buffer.Insert(new byte[]{Ascii.DoubleQuote}, 0);
 								buffer.Write(Ascii.DoubleQuote);
 							}
 						}

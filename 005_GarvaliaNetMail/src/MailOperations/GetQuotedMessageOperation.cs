@@ -49,7 +49,7 @@ namespace Garvalia.Net.Mail.MailOperations
 								{
 									// Clones are added so that the quote never shares header
 									// objects with the source part.
-									quote.AddHeaderField((RFCHeaderField) hdr.Clone());
+									quote.AddHeaderField((RFCHeaderField) ((ICloneable)hdr).Clone());
 								}
 
 								//'オリジナルテキストの文頭を追加

@@ -24,6 +24,21 @@ namespace Garvalia.Net.RFC.Entities
         #endregion
 
 
+        public RFCMsgId()
+            : base ( Encoding.ASCII )
+        {
+            _AddrSpec   = null;
+            _msgid      = new byte[0];
+        }
+
+        /// <summary>
+        /// The given text, such as "&lt;id@host&gt;", becomes Body and runs through FromBodySource.
+        /// </summary>
+        public RFCMsgId( string msgid )
+            : base ( msgid , Encoding.ASCII )
+        {
+        }
+
         /// <summary>
         /// Nothing is copied from the prototype's identifier, so the new instance starts empty.
         /// </summary>

@@ -1,0 +1,34 @@
+using System;
+using System.Runtime.Serialization;
+using Garvalia;
+using Garvalia.Operations;
+namespace Garvalia.Net.RFC.MIME {
+  /// <summary>
+  /// Represents the Content-ID header field of MIME messages.
+  /// </summary>
+  [Serializable()]
+  [AsCustomOperation()]
+  public class ContentIdHeaderField: MIMEContentHeaderField, ISerializable {
+    /// <summary>
+    /// Constructs with copy.
+    /// </summary>
+    /// <param name="prototype">The prototype</param>
+    public ContentIdHeaderField(RFCHeaderField prototype): base(prototype){
+    }
+    /// <summary>
+    /// This is required to serialize.
+    /// </summary>
+    /// <param name="info">The serialization information.</param>
+    /// <param name="context">The streaming context.</param>
+    protected ContentIdHeaderField(SerializationInfo info, StreamingContext context): base(info, context){
+    }
+    /// <summary>
+    /// This is required to serialize.
+    /// </summary>
+    /// <param name="info">The serialization information.</param>
+    /// <param name="context">The streaming context.</param>
+    public override void GetObjectData(SerializationInfo info, StreamingContext context) {
+      base.GetObjectData(info, context);
+    }
+  }
+}
