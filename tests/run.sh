@@ -10,4 +10,5 @@ if [ -n "$missing" ]; then
 	apt-get update
 	DEBIAN_FRONTEND=noninteractive apt-get install -y $missing
 fi
+bash tests/mailhost/start.sh
 dotnet test tests/Garvalia.Tests

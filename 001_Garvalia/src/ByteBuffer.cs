@@ -724,7 +724,7 @@ namespace Garvalia
 		/// </summary>
 		/// <remarks>
 		/// 改行で始まる場合は次行に進むだけとなります。 
-		/// また、改行が検出されない場合は null を返します。 
+		/// また、改行が検出されない場合は残りを最後の行として返します。 
 		/// </remarks>
 		/// <returns></returns>
 		public virtual byte[] ReadLine()
@@ -736,7 +736,7 @@ namespace Garvalia
 			if(pos == -1)
 			{
 				// 最後の行を返す
-				return ReadAll();
+				return Read();
 			}
 			else
 			{

@@ -33,6 +33,7 @@ namespace Garvalia.Net.Pop3
 		"Garvalia.Net.Pop3.Pop3Operations.Pop3UidlCommandOperation," +
 		"Garvalia.Net.Pop3.Pop3Operations.Pop3RetrCommandOperation," +	
 		"Garvalia.Net.Pop3.Pop3Operations.Pop3DeleCommandOperation," +
+		"Garvalia.Net.Pop3.Pop3Operations.Pop3NoopCommandOperation," +
 		"Garvalia.Net.Pop3.Pop3Operations.Pop3QuitCommandOperation," +
 		"Garvalia.Net.Pop3.Pop3Operations.AfterReceiveOperation,"+
 		"Garvalia.Net.Pop3.Pop3Operations.ReceiveMessagesOperation,"+

@@ -128,6 +128,18 @@ namespace Garvalia.Net.Pop3
 						// that ends the last message line; a body of 100 bytes plus terminator
 						// leaves 100.
 						byte[] byteMessageSource = buf.Read(buf.RemainBytes - (endSign.Length - 2));
+						// A line that starts with "." came with a second one (RFC 1939 3): drop it.
+						using (ByteBuffer unstuffed = new ByteBuffer())
+						{
+							for (int n = 0; n < byteMessageSource.Length; n++)
+							{
+								if (byteMessageSource[n] != Ascii.Period || (n > 0 && byteMessageSource[n - 1] != Ascii.LF))
+								{
+									unstuffed.Write(byteMessageSource[n]);
+								}
+							}
+							byteMessageSource = unstuffed.ReadAll();
+						}
 						base.FromMessageSource(byteMessageSource);
 						string charset = GetHeaderFieldParameterBody("Content-Type", "charset");
 						// Falls back to ASCII when Content-Type carries no charset.

@@ -40,8 +40,17 @@ namespace Garvalia.Net.Smtp.SmtpOperations
 				IResponseMessage response;
 				response = client.SendReceive(new SmtpRequest("DATA\r\n"));
 				SetResult(response);
-				using (ByteBuffer buffer = new ByteBuffer(mailMessage))
+				using (ByteBuffer buffer = new ByteBuffer())
 				{
+					// A line that starts with "." gets a second one (RFC 5321 4.5.2).
+					for (int n = 0; n < mailMessage.Length; n++)
+					{
+						if (mailMessage[n] == RFCAscii.Period && (n == 0 || mailMessage[n - 1] == RFCAscii.LF))
+						{
+							buffer.Write(RFCAscii.Period);
+						}
+						buffer.Write(mailMessage[n]);
+					}
 					buffer.Write(tail);
 					response = client.SendReceive(new SmtpRequest(buffer.ReadAll()));
 				}

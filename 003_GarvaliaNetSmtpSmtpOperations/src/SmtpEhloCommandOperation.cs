@@ -29,7 +29,10 @@ namespace Garvalia.Net.Smtp.SmtpOperations
 				throw new NotSupportedException(
 					StringProvider.GetString("1040110020"));
 			}
-			localHost = client.LocalHost;
+			if (localHost == null)
+			{
+				localHost = client.LocalHost;
+			}
 			if (localHost != null && localHost.Length > 0)
 			{
 				localHost = " " + localHost;

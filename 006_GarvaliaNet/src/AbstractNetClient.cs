@@ -802,9 +802,9 @@ namespace Garvalia.Net
 		/// <summary lang="ja">Release the object</summary>
 		/// </remarks>
 		void IDisposable.Dispose() {
-			base.Dispose();
 			ReceivedData.Dispose();
 			SendData.Dispose();
+			base.Dispose();
 			// The socket is closed only when connected; Dispose follows for any non-null socket.
 			if (_Socket != null && _Socket.Connected) {
 				_Socket.Close();
