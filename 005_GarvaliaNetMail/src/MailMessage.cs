@@ -196,7 +196,7 @@ namespace Garvalia.Net.Mail
 			// Date yields DateTime.MinValue rather than an exception, so callers must test for
 			// that value.
 			RFCHeaderField field = GetCustomHeaderField("Date");
-			if(field != null && field is RFCDateTimeHeaderField)
+			if(field != null && field is RFCDateTimeHeaderField && ((RFCDateTimeHeaderField)field).RFCDateTime != null)
 			{
 				return ((RFCDateTimeHeaderField)field).RFCDateTime.ToDateTime();
 			}

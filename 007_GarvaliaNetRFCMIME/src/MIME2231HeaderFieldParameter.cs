@@ -235,9 +235,13 @@ namespace Garvalia.Net.RFC.MIME
 				using (ByteBuffer buffer = new ByteBuffer())
 				{
 					// Writes each part's own source back unchanged, so the split form is kept as
-					// it was read.
+					// it was read; the parts are separated by ";".
 					foreach (RFCHeaderFieldParameter prm in _InnerParameters)
+					{
+						if (buffer.Length > 0)
+							buffer.Write(RFCAscii.SemiColon);
 						buffer.Write(prm.ParameterSource);
+					}
 					return buffer.ReadAll();
 				}
 			}

@@ -274,11 +274,11 @@ namespace Garvalia.Net.RFC.MIME
 								lineBuff.WriteLine();
 							if (trans is QuotedPrintableTransform)
 							{
-								// Quoted-printable copies up to four more bytes but stops just
-								// before "=", so an escape sequence of "=" and two hex digits is
-								// never cut in two.
+								// Quoted-printable copies up to four more bytes, while any are
+								// left, but stops just before "=", so an escape sequence of "="
+								// and two hex digits is never cut in two.
 								int cnt = 0;
-								while (true)
+								while (buffer.RemainBytes > 0)
 								{
 									lineBuff.Write((byte)buffer.ReadByte());
 									if (buffer.RemainBytes == 0)

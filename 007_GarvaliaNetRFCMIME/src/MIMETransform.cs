@@ -329,9 +329,8 @@ namespace Garvalia.Net.RFC.MIME
 
 						transferProtocol = System.Text.Encoding.ASCII.GetString(value, transferProtocolStartIndex, i - transferProtocolStartIndex);
 
-						// Only an exact uppercase "Q" selects quoted-printable; every other tag
-						// decodes as Base64.
-						if (transferProtocol.Equals("Q"))
+						// "Q" or "q" selects quoted-printable; every other tag decodes as Base64.
+						if (transferProtocol.ToUpper().Equals("Q"))
 							this.MIMEEncoding = MIMEEncoding.QuotedPrintable;
 						else
 							this.MIMEEncoding = MIMEEncoding.Base64;

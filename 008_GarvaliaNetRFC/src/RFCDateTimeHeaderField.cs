@@ -64,12 +64,13 @@ namespace Garvalia.Net.RFC
 			RFCDateTime dateTime = new RFCDateTime(this.Encoding.GetString(source));
 			// The room left after the name, colon and space, as in the address list field.
 			dateTime.MaxLineLength = this.MaxLineLength - (this.NameSource.Length + 2);
-			// A body that is not a readable date is kept as raw text by the base class, and
-			// RFCDateTime stays null.
+			// The body is kept as raw text by the base class too, so it is serialized; a body that
+			// is not a readable date leaves RFCDateTime null.
+			base.FromBodySource(source);
 			if(dateTime.IsInitialized()) {
 				_RfcDateTime = dateTime;
 			}else {
-				base.FromBodySource(source);
+				_RfcDateTime = null;
 			}
 		}
 		/// <summary>

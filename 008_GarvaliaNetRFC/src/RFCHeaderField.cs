@@ -187,6 +187,16 @@ namespace Garvalia.Net.RFC
             return base.DecodeBody( value );
         }
 
+        /// <summary>
+        /// The parse mode a read left behind is reset, so a new value is encoded as it is.
+        /// </summary>
+        protected override byte[]   EncodeBody( byte[] value )
+        {
+            SetRFCParseBodyFlags( RFCParseModeFlags.ParseNone );
+
+            return base.EncodeBody( value );
+        }
+
         protected override byte[]   DecodeName( byte[] value )
         {
             SetRFCParseNameFlags( RFCParseModeFlags.ParseFolding );

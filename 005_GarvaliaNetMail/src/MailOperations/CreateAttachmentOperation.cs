@@ -48,7 +48,7 @@ namespace Garvalia.Net.Mail.MailOperations {
 			if(fname != null) {
 				// The stream is opened outside the try, so a missing file throws before the
 				// finally block exists.
-				Stream strm = new FileStream(fname, FileMode.Open);
+				Stream strm = new FileStream(fname, FileMode.Open, FileAccess.Read);
 				string ext = Path.GetExtension(fname);
 				string pathName = Path.GetFileName(fname);
 				try {

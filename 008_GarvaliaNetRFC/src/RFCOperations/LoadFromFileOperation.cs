@@ -43,7 +43,7 @@ namespace Garvalia.Net.RFC.RFCOperations
                 throw new NotSupportedException( StringProvider.GetString( "1040110020" ) );
 
             // FileMode.Open fails when the file does not exist.
-            Stream      stream          = new FileStream( path , FileMode.Open );
+            Stream      stream          = new FileStream( path , FileMode.Open , FileAccess.Read );
 
             try
             {
