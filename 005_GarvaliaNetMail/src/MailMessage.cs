@@ -646,6 +646,7 @@ namespace Garvalia.Net.Mail
 
 			// The first existing part of that exact type is reused so its text is replaced, not
 			// duplicated. Otherwise a new part is created using the message encoding.
+			bool created = (msg == null);
 			if(msg == null)
 			{
 				msg = new MIMEContentMessage(Encoding);
@@ -653,9 +654,12 @@ namespace Garvalia.Net.Mail
 			}
 
 			msg.Body = body;
-			// The part is handed to the AddMailMessage operation even when it was reused. Body
-			// bytes stay empty because the content lives in the parts.
-			RunCommand("AddMailMessage", msg);
+			// Only a new part is handed to the AddMailMessage operation; a reused one is already
+			// in place. Body bytes stay empty because the content lives in the parts.
+			if(created)
+			{
+				RunCommand("AddMailMessage", msg);
+			}
 			return new byte[0];
 		}
 

@@ -36,7 +36,8 @@ namespace Garvalia.Net.Mail.MailOperations
 					{
 						// '別インスタンスの MIMEContentMessage を入手して Quote化します。
 
-						ByteBuffer body = new ByteBuffer(msg.BodySource);
+						// The decoded text is quoted, whatever the part's transfer encoding.
+						ByteBuffer body = new ByteBuffer(msg.Encoding.GetBytes(msg.Body));
 						try
 						{
 							// The buffer starts with CR LF, so the quote opens with a blank line
@@ -74,8 +75,8 @@ namespace Garvalia.Net.Mail.MailOperations
 								//'オリジナルテキストの文末を追加
 								buff.WriteLine(quote.Encoding.GetBytes(GetFooter()));
 								// The body is read out before the finally block disposes the
-								// buffer.
-								quote.BodySource = buff.ReadAll();
+								// buffer, and stored encoded as base64.
+								quote.BinaryBody = buff.ReadAll();
 
 								//'アウトプット
 								SetResult(quote);
