@@ -9,14 +9,14 @@ namespace Garvalia.Security.EncryptTransform {
 	public class DESTransform : Transform.ITransform {
 
 		private static readonly String KEY = "CHANGEME";
-		private static ICryptoTransform encryptor = null;
-		private static ICryptoTransform decryptor = null;
+		private static DES des = null;
+		private static byte[] key = null;
 
+		// A transform keeps its chaining state, so a fresh one is made for every call from the
+		// same key and IV.
 		static DESTransform() {
-			byte[] key = Encoding.ASCII.GetBytes(KEY);
-			DES des = DES.Create();
-			encryptor = des.CreateEncryptor(key, key);
-			decryptor = des.CreateDecryptor(key, key);
+			key = Encoding.ASCII.GetBytes(KEY);
+			des = DES.Create();
 		}
 
 		/// <summary>
@@ -25,7 +25,9 @@ namespace Garvalia.Security.EncryptTransform {
 		/// <param name="value">Value to be encoded.</param>
 		/// <returns>Encoded value.</returns>
 		public byte[] Encode(byte[] value) {
-			return encryptor.TransformFinalBlock(value, 0, value.Length);
+			using (ICryptoTransform encryptor = des.CreateEncryptor(key, key)) {
+				return encryptor.TransformFinalBlock(value, 0, value.Length);
+			}
 		}
 
 		/// <summary>
@@ -34,7 +36,9 @@ namespace Garvalia.Security.EncryptTransform {
 		/// <param name="value">Value to be decoded.</param>
 		/// <returns>Decoded value.</returns>
 		public byte[] Decode(byte[] value) {
-			return decryptor.TransformFinalBlock(value, 0, value.Length);
+			using (ICryptoTransform decryptor = des.CreateDecryptor(key, key)) {
+				return decryptor.TransformFinalBlock(value, 0, value.Length);
+			}
 		}
 
 		/// <summary>
