@@ -122,19 +122,11 @@ namespace Garvalia.Tests
 			string id = context.GetMessageId();
 			Assert.Matches("^<[^@<>]+@[^@<>]+>$", id);
 			Assert.NotEqual(id, context.GetMessageId());
-			context.MessageIdGenerator = new FixedId();
+			context.MessageIdGenerator = new MessageTests.FixedString("<fixed@example.test>");
 			MailMessage mail = new MailMessage(Encoding.ASCII);
 			mail.Body = "x";
 			Assert.Equal("<fixed@example.test>", Parse(mail).MessageId);
 			Assert.Throws<MailException>(() => new MailContext().GetSenderAddress());
-		}
-
-		class FixedId : MIMEContext.IStringGenerator
-		{
-			public string Create(object seed)
-			{
-				return "<fixed@example.test>";
-			}
 		}
 
 		[Fact]

@@ -239,11 +239,18 @@ namespace Garvalia.Tests
 			}
 		}
 
-		class FixedBoundary : MIMEContext.IStringGenerator
+		public class FixedString : MIMEContext.IStringGenerator
 		{
+			readonly string _Value;
+
+			public FixedString(string value)
+			{
+				_Value = value;
+			}
+
 			public string Create(object seed)
 			{
-				return "fixed-boundary";
+				return _Value;
 			}
 		}
 
@@ -257,7 +264,7 @@ namespace Garvalia.Tests
 
 			MIMEContext saved = MIMEContext.GetContext();
 			MIMEContext context = new MIMEContext();
-			context.BoundaryGenerator = new FixedBoundary();
+			context.BoundaryGenerator = new FixedString("fixed-boundary");
 			MIMEContext.SetContext(context);
 			try
 			{
