@@ -37,7 +37,7 @@ namespace Garvalia.Net.Mail.MailOperations
 						// '別インスタンスの MIMEContentMessage を入手して Quote化します。
 
 						// The decoded text is quoted, whatever the part's transfer encoding.
-						ByteBuffer body = new ByteBuffer(msg.Encoding.GetBytes(msg.Body));
+						ByteBuffer body = new ByteBuffer(msg.Encoding.GetBytes(msg.Body ?? string.Empty));
 						try
 						{
 							// The buffer starts with CR LF, so the quote opens with a blank line
