@@ -4,6 +4,7 @@ using System.Runtime.Serialization;
 using System.Text;
 
 using Garvalia;
+using Garvalia.Transform;
 
 namespace Garvalia.Net.RFC.Entities
 {
@@ -81,16 +82,18 @@ namespace Garvalia.Net.RFC.Entities
 				return;
 			}
 
-			// Comments are taken out, folds and commas become spaces.
-			StringBuilder text = new StringBuilder();
-			int nest = 0;
-			foreach ( char c in Encoding.ASCII.GetString( source ) )
+			// Folds and comments such as "(JST)" are taken out by the RFC transform.
+			string[] tokens;
+			try
 			{
-				if ( c == '(' ) nest++;
-				else if ( c == ')' && nest > 0 ) nest--;
-				else if ( nest == 0 ) text.Append( ( c == ',' || char.IsWhiteSpace( c ) ) ? ' ' : c );
+				ITransform transform = new RFCTransform( RFCParseModeFlags.ParseFolding | RFCParseModeFlags.ParseComment );
+				tokens = Encoding.ASCII.GetString( transform.Decode( source ) )
+					.Split( new char[]{ ' ', '\t', ',' }, StringSplitOptions.RemoveEmptyEntries );
 			}
-			string[] tokens = text.ToString().Split( new char[]{ ' ' }, StringSplitOptions.RemoveEmptyEntries );
+			catch ( GarvaliaException )
+			{
+				return;
+			}
 
 			int n = 0;
 			if ( n < tokens.Length && !char.IsDigit( tokens[n][0] ) )
