@@ -1,7 +1,8 @@
 #!/bin/bash
 # Starts the local mail servers the tests and the example talk to, as root:
 # dovecot serving POP3 and postfix serving SMTP on $GARVALIA_MAILHOST, delivering mail for
-# example.test into the maildirs that dovecot serves. Users: alice, bob and carol, password secret.
+# example.test into the maildirs that dovecot serves. First installs what is missing of them and
+# of Mono, which runs the tests and the example. Users: alice, bob and carol, password secret.
 # Settings (environment, with defaults): GARVALIA_MAILHOST=127.0.0.1, GARVALIA_POP3_PORT=10110,
 # GARVALIA_SMTP_PORT=10025, GARVALIA_MAILHOST_DIR=/tmp/garvalia-mailhost. Starting twice is fine.
 set -e
@@ -11,7 +12,7 @@ SMTP_PORT=${GARVALIA_SMTP_PORT:-10025}
 DIR=${GARVALIA_MAILHOST_DIR:-/tmp/garvalia-mailhost}
 
 missing=""
-for p in dovecot-pop3d postfix; do
+for p in dovecot-pop3d postfix mono-devel libmono-i18n4.0-all; do
 	dpkg -s "$p" >/dev/null 2>&1 || missing="$missing $p"
 done
 if [ -n "$missing" ]; then
