@@ -69,11 +69,11 @@ namespace Garvalia.Net.RFC.MIME.MediaType
 		
 		public static string GetMediaType(string ext)
 		{
-			// The match is case-sensitive and ordinal and the first entry wins, so duplicate
-			// extensions resolve to the earliest listed type.
+			// The match ignores case and the first entry wins, so duplicate extensions resolve to
+			// the earliest listed type.
 			foreach(MediaType m in _MediaTypes)
 			{
-				if(m.Ext.Equals(ext))
+				if(m.Ext.Equals(ext, StringComparison.OrdinalIgnoreCase))
 				{
 					return m.Name;
 				}

@@ -59,6 +59,12 @@ namespace Garvalia.Net.Mail
 		public MailMessage(Encoding encoding) : base(encoding) {}
 
 		/// <summary>
+		/// Constructor. Copies the given message's encoding and source
+		/// </summary>
+		/// <param name="prototype">The message to copy</param>
+		public MailMessage(MailMessage prototype) : base(prototype) {}
+
+		/// <summary>
 		/// Constructor. Inits the message using the given MailContext
 		/// </summary>
 		/// <param name="context">The current MailContext</param>
@@ -689,15 +695,24 @@ namespace Garvalia.Net.Mail
 		}
 
 		/// <summary>
-		/// Nothing is written or read here, so a serialized collection comes back empty. Event
-		/// subscribers are excluded as well, through NonSerialized on the handler field.
+		/// The mails are written and read one by one, after their count. Event subscribers are
+		/// excluded, through NonSerialized on the handler field.
 		/// </summary>
 		protected MailMessageCollection (SerializationInfo info, StreamingContext context)
 		{
+			for(int i = 0; i < info.GetInt32("Count"); i++)
+			{
+				InnerList.Add(info.GetValue("MailMessage" + i, typeof(MailMessage)));
+			}
 		}
 
 		public virtual void GetObjectData (SerializationInfo info, StreamingContext context)
 		{
+			info.AddValue("Count", Count);
+			for(int i = 0; i < Count; i++)
+			{
+				info.AddValue("MailMessage" + i, this[i], typeof(MailMessage));
+			}
 		}
 
 		public MailMessage this[int index]

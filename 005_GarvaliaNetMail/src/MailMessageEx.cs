@@ -24,6 +24,14 @@ namespace Garvalia.Net.Mail
 		}
 
 		/// <summary>
+		/// Constructor. Copies the given message's encoding and source
+		/// </summary>
+		/// <param name="prototype">The message to copy</param>
+		public MailMessageEx(MailMessageEx prototype) : base(prototype)
+		{
+		}
+
+		/// <summary>
 		/// Constructor. Inits the message using the given MailContext
 		/// </summary>
 		/// <param name="context">The current MailContext</param>

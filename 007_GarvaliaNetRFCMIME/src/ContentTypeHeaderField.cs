@@ -69,7 +69,7 @@ namespace Garvalia.Net.RFC.MIME {
       } 
       // Text: set charset.
       // Sets encoding to charset
-      else if (body.StartsWith("text/plain")){
+      else if (body.StartsWith("text/")){
         if (base.GetHeaderFieldParameterBody("charset") == null) {
           // A missing charset is filled in from the current encoding, so the header and the
           // encoding agree.

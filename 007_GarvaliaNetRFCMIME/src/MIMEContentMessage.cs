@@ -70,6 +70,15 @@ namespace Garvalia.Net.RFC.MIME
 		{
 		}
 
+		/// <summary>
+		/// Copies the prototype's encoding and source; ICloneable.Clone calls this.
+		/// </summary>
+		/// <param name="prototype">The message to copy.</param>
+		public MIMEContentMessage(MIMEContentMessage prototype)
+			: base(prototype)
+		{
+		}
+
 		#region Serialization/Deserialization
 
 		/// <summary>

@@ -83,6 +83,16 @@ namespace Garvalia.Net.RFC.MIME
 			_MIMEContentLoaders.Add(new MultipartContentLoader());
 		}
 
+		/// <summary>
+		/// Copies the prototype's encoding and source; ICloneable.Clone calls this.
+		/// </summary>
+		/// <param name="prototype">The message to copy.</param>
+		public MIMEMessage(MIMEMessage prototype)
+				: this(prototype.Encoding)
+		{
+			this.MessageSource = prototype.MessageSource;
+		}
+
 		#region Serialization/Deserialization
 
 		/// <summary>

@@ -31,7 +31,7 @@ namespace Garvalia.Net.RFC.MIME
 					return new Base64Transform();
 
 				case MIMEEncoding.QuotedPrintable:
-					return new QuotedPrintableTransform();
+					return new QuotedPrintableTransform() { SafeMode = true };
 
 				default:
 					return new Base64Transform();

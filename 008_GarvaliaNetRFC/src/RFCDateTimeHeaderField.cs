@@ -30,7 +30,8 @@ namespace Garvalia.Net.RFC
 		/// </summary>
 		protected RFCDateTimeHeaderField(SerializationInfo info, StreamingContext context) : base(info, context)
 		{
-
+			// The parsed date is not written, so it is read again from the body.
+			FromBodySource(base.ToBodySource());
 		}
 
 		/// <summary>
@@ -38,8 +39,7 @@ namespace Garvalia.Net.RFC
 		/// </summary>
 		public override void GetObjectData(SerializationInfo info, StreamingContext context)
 		{
-			// Only base state is saved; the parsed date is not written, so after deserialization
-			// RFCDateTime is null until a body is set again.
+			// Only base state is saved; the parsed date is read again from the body.
 			base.GetObjectData(info, context);
 		}
 

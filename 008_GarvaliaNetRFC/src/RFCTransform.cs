@@ -176,7 +176,17 @@ namespace Garvalia.Net.RFC
 							// through the normal checks.
 							chValue = (byte)sourceBuffer.ReadByte();
 							
-							if(chValue == Ascii.LF)
+							// Inside the value, a CRLF and all the white space after it read as
+							// one space, so "a\r\n\t b" decodes to "a b".
+							if(chValue == Ascii.LF && retBuffer.Length > 0 && RFCAscii.IsLwsp_char((byte)sourceBuffer.GetNextByte()))
+							{
+								while(RFCAscii.IsLwsp_char((byte)sourceBuffer.GetNextByte()))
+								{
+									sourceBuffer.ReadByte();
+								}
+								chValue = Ascii.SP;
+							}
+							else if(chValue == Ascii.LF)
 							{
 								folding = true;
 								continue;
@@ -185,8 +195,8 @@ namespace Garvalia.Net.RFC
 						//CRLFを除いたLWSPが続く間はここでループが発生
 						if(ParseFolding != false && folding != false)
 						{
-							// White space after a CRLF is skipped until the first other byte, so
-							// "a\r\n\t b" decodes to "ab".
+							// White space at the start, or after a CRLF that is not a fold, is
+							// skipped until the first other byte.
 							if(RFCAscii.IsLwsp_char(chValue))
 							{
 								continue;

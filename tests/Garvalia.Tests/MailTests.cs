@@ -159,6 +159,20 @@ namespace Garvalia.Tests
 		}
 
 		[Fact]
+		public void HtmlBodiesCarryTheirCharsetAndGroupMembersAreTrimmed()
+		{
+			MailMessageEx mail = new MailMessageEx(Encoding.UTF8);
+			mail.DefaultTextType = TextType.Html;
+			mail.Body = "<p>Größe</p>";
+			mail.AddGroup("Cc", new RFCGroup("Reviewers", "rev1@x.example, rev2@x.example"));
+			MailMessage back = Parse(mail);
+			back.DefaultTextType = TextType.Html;
+			Assert.Equal("<p>Größe</p>", back.Body);
+			RFCGroup group = ((MIMEAddressListHeaderField)back.GetCustomHeaderField("Cc")).AddressList[0].Group;
+			Assert.Equal("rev2@x.example", group[1].AddrSpec.Body);
+		}
+
+		[Fact]
 		public void BodyPartsAddGetRemove()
 		{
 			MailMessageEx mail = new MailMessageEx(Encoding.ASCII);

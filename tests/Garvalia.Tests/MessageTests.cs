@@ -183,6 +183,28 @@ namespace Garvalia.Tests
 		}
 
 		[Fact]
+		public void ReadsFoldsQuotedCommasAndUnderscoresOfOtherMailers()
+		{
+			MailMessage mail = new MailMessage(Encoding.ASCII);
+			mail.MessageSource = Encoding.ASCII.GetBytes(
+				"From: \"Lee, Kim\" <kim@example.net>\r\n" +
+				"To: \"Lee, Kim\" <kim@example.net>,\r\n\tops@example.net\r\n" +
+				"Subject: Minutes of the budget\r\n meeting in March\r\n" +
+				"Date: Tue, 3 Mar 2026\r\n 10:20:30 +0900\r\n" +
+				"Content-Type: text/plain; charset=us-ascii\r\n" +
+				"Content-Transfer-Encoding: quoted-printable\r\n\r\n" +
+				"see file_name.txt and a=3Db\r\n");
+
+			Assert.Single(((MIMEMailBoxListHeaderField)mail.GetCustomHeaderField("From")).MailBoxList);
+			RFCAddressList to = ((MIMEAddressListHeaderField)mail.GetCustomHeaderField("To")).AddressList;
+			Assert.Equal(2, to.Count);
+			Assert.Equal("kim@example.net", to[0].MailBox.AddrSpec.Body);
+			Assert.Equal("Minutes of the budget meeting in March", mail.Subject);
+			Assert.Equal(new DateTime(2026, 3, 3, 1, 20, 30, DateTimeKind.Utc), mail.GetDate().ToUniversalTime());
+			Assert.StartsWith("see file_name.txt and a=b", mail.Body);
+		}
+
+		[Fact]
 		public void SavesAndLoadsFiles()
 		{
 			string dir = Path.Combine(Path.GetTempPath(), "garvalia-" + Guid.NewGuid().ToString("N"));
@@ -223,6 +245,7 @@ namespace Garvalia.Tests
 			Assert.Equal("image/png", message.RunCommand("GetMIMEType", ".png"));
 			Assert.Equal("message/rfc822", message.RunCommand("GetMIMEType", ".eml"));
 			Assert.Equal("application/octet-stream", message.RunCommand("GetMIMEType", ".nope"));
+			Assert.Equal("image/jpeg", message.RunCommand("GetMIMEType", ".JPG"));
 		}
 
 		[Serializable]
@@ -294,6 +317,50 @@ namespace Garvalia.Tests
 				Assert.StartsWith("café au lait", back.Body);
 				Assert.Equal(new byte[] { 0, 1, 2, 255 }, ((MIMEContentMessage)back.MIMEMessages[0].MIMEMessages[1]).BinaryBody);
 			}
+		}
+
+		[Fact]
+		public void MessageIdsDatesAndMailCollectionsSurviveBinaryFormatter()
+		{
+			MailMessage mail = new MailMessage(Encoding.ASCII);
+			mail.MessageSource = Encoding.ASCII.GetBytes(
+				"Message-ID: <m1@example.test>\r\n" +
+				"References: <r1@example.test> <r2@example.test>\r\n" +
+				"Date: Mon, 2 Jan 2006 15:04:05 -0700\r\n" +
+				"Content-Type: text/plain\r\n\r\nbody\r\n");
+			MailMessageCollection mails = new MailMessageCollection();
+			mails.Add(mail);
+			mails.Add(new MailMessage(Encoding.ASCII));
+			BinaryFormatter formatter = new BinaryFormatter();
+			using (MemoryStream stream = new MemoryStream())
+			{
+				formatter.Serialize(stream, mails);
+				stream.Position = 0;
+				MailMessageCollection back = (MailMessageCollection)formatter.Deserialize(stream);
+				Assert.Equal(2, back.Count);
+				Assert.Equal("<m1@example.test>", back[0].MessageId);
+				Assert.Equal("<r1@example.test> <r2@example.test>", back[0].GetHeaderFieldBody("References"));
+				Assert.Equal(new DateTime(2006, 1, 2, 22, 4, 5, DateTimeKind.Utc), back[0].GetDate().ToUniversalTime());
+			}
+		}
+
+		[Fact]
+		public void CopiesEveryKindOfMessage()
+		{
+			MIMEMessage mime = new MIMEMessage(Encoding.ASCII);
+			mime.MessageSource = Encoding.ASCII.GetBytes(Raw());
+			MIMEMessage copy = (MIMEMessage)((ICloneable)mime).Clone();
+			Assert.IsType<MIMEMessage>(copy);
+			Assert.Equal(mime.MIMEMessages.Count, copy.MIMEMessages.Count);
+			Assert.NotSame(mime.MIMEMessages[0], copy.MIMEMessages[0]);
+			MIMEContentMessage attachment = (MIMEContentMessage)((ICloneable)mime.MIMEMessages[1]).Clone();
+			Assert.Equal(new byte[] { 0, 1, 2, 255 }, attachment.BinaryBody);
+
+			MailMessageEx mail = new MailMessageEx(Encoding.ASCII);
+			mail.MessageSource = Encoding.ASCII.GetBytes(Raw());
+			MailMessageEx mailCopy = (MailMessageEx)((ICloneable)mail).Clone();
+			Assert.Equal("件名", mailCopy.Subject);
+			Assert.StartsWith("café au lait", mailCopy.Body);
 		}
 
 		[Fact]

@@ -184,7 +184,7 @@ namespace Garvalia.Transform
                     }
                     else
                     {
-                        if (line == Ascii.UnderScore)
+                        if (this._SafeMode && line == Ascii.UnderScore)
                         {
                             buffer.Write(Ascii.SP);
                         }

@@ -116,10 +116,11 @@ namespace Garvalia.Net.RFC.Entities
 				using( ByteBuffer buffer = new RFCByteBuffer( source ) )
 				{
 					// Commas between a colon and a semicolon are skipped, so a group's member list
-					// stays one item.
+					// stays one item, and so are commas inside a quoted string.
 					buffer.AddFindSkip( new ByteBuffer.Skip(
 															Ascii.Colon,
 															Ascii.SemiColon ) );
+					buffer.AddFindSkip( new ByteBuffer.Skip( Ascii.DoubleQuote, Ascii.DoubleQuote ) );
 					ByteArrayCollection list = buffer.Split( new byte[] { Ascii.Comma } );
 					foreach( byte[] addrSource in list )
 					{

@@ -167,15 +167,20 @@ namespace Garvalia.Net.RFC.Entities
 
                 using( ByteBuffer   buffer = new RFCByteBuffer( source ) )
                 {
-                    // Each comma-separated piece becomes one mailbox, with leading whitespace kept
-                    // as it is.
+                    // Each comma-separated piece outside a quoted string becomes one mailbox,
+                    // with leading whitespace trimmed.
+                    buffer.AddFindSkip( new ByteBuffer.Skip( Ascii.DoubleQuote, Ascii.DoubleQuote ) );
                     ByteArrayCollection ByteArrays  = buffer.Split( new byte[]{ Ascii.Comma } );
 
                     foreach( byte[] bytes in ByteArrays )
                     {
                         RFCMailBox  mailbox = CreateMailBox();
 
-                        mailbox.MailBoxSource	= bytes;
+                        using( ByteBuffer trimmed = new RFCByteBuffer( bytes ) )
+                        {
+                            trimmed.LTrim();
+                            mailbox.MailBoxSource	= trimmed.ReadAll();
+                        }
 
                         Add( mailbox );
                     }

@@ -339,6 +339,7 @@ namespace Garvalia.Net.RFC.Entities
 
                 using( ByteBuffer buffer = new RFCByteBuffer( source ) )
                 {
+                    buffer.AddFindSkip( new ByteBuffer.Skip( Ascii.DoubleQuote, Ascii.DoubleQuote ) );
                     ByteArrays  = buffer.Split( new byte[]{ Ascii.Comma } );
                 }
 

@@ -20,7 +20,7 @@ namespace Garvalia.Net.RFC.Entities
     {
         #region Fields
         private RFCAddrSpec   _AddrSpec;
-	    private	byte[]	_msgid;
+	    private	byte[]	_msgid = new byte[0];
         #endregion
 
 
@@ -40,23 +40,20 @@ namespace Garvalia.Net.RFC.Entities
         }
 
         /// <summary>
-        /// Nothing is copied from the prototype's identifier, so the new instance starts empty.
+        /// The prototype's identifier is copied through its body.
         /// </summary>
         public RFCMsgId( RFCMsgId prototype )
             : base ( prototype )
         {
-            _AddrSpec   = null;
-            _msgid      = new byte[0];
         }
 
         /// <summary>
-        /// The identifier is not serialized and always comes back empty.
+        /// The identifier is serialized as the base's body source and parsed again.
         /// </summary>
         protected RFCMsgId( SerializationInfo info , StreamingContext context )
             : base( info , context )
         {
-            _AddrSpec   = null;
-            _msgid      = new byte[0];
+            FromBodySource( base.ToBodySource() );
         }
 
 
@@ -86,6 +83,7 @@ namespace Garvalia.Net.RFC.Entities
         /// </summary>
         protected override void FromBodySource( byte[] source )
         {
+            base.FromBodySource( source );
             try
             {
                 if( source != null && source.Length > 0 )
