@@ -700,7 +700,8 @@ namespace Garvalia.Net.Mail
 		/// </summary>
 		protected MailMessageCollection (SerializationInfo info, StreamingContext context)
 		{
-			for(int i = 0; i < info.GetInt32("Count"); i++)
+			int count = info.GetInt32("Count");
+			for(int i = 0; i < count; i++)
 			{
 				InnerList.Add(info.GetValue("MailMessage" + i, typeof(MailMessage)));
 			}

@@ -27,8 +27,6 @@ namespace Garvalia.Net.RFC.Entities
         public RFCMsgId()
             : base ( Encoding.ASCII )
         {
-            _AddrSpec   = null;
-            _msgid      = new byte[0];
         }
 
         /// <summary>
