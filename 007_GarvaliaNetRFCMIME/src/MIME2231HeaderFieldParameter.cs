@@ -149,7 +149,6 @@ namespace Garvalia.Net.RFC.MIME
 			// Extended values write a byte as "%" and two hex digits, so the percent sign replaces
 			// the usual "=" escape character.
 			Garvalia.Transform.QuotedPrintableTransform trans = new Garvalia.Transform.QuotedPrintableTransform();
-			trans.SafeMode = true;
 			trans.EncodedChar = Ascii.Percent;
 			if (_InnerParameters.Count > 0)
 			{

@@ -192,6 +192,7 @@ namespace Garvalia.Tests
 				"Subject: Minutes of the budget\r\n meeting in March\r\n" +
 				"Date: Tue, 3 Mar 2026\r\n 10:20:30 +0900\r\n" +
 				"Content-Type: text/plain; charset=us-ascii\r\n" +
+				"Content-Disposition: inline; filename*=UTF-8''%E5%A0%B1_v2.pdf\r\n" +
 				"Content-Transfer-Encoding: quoted-printable\r\n\r\n" +
 				"see file_name.txt and a=3Db\r\n");
 
@@ -199,6 +200,8 @@ namespace Garvalia.Tests
 			RFCAddressList to = ((MIMEAddressListHeaderField)mail.GetCustomHeaderField("To")).AddressList;
 			Assert.Equal(2, to.Count);
 			Assert.Equal("kim@example.net", to[0].MailBox.AddrSpec.Body);
+			Assert.Equal("ops@example.net", to[1].MailBox.AddrSpec.Body);
+			Assert.Equal("報_v2.pdf", mail.MIMEMessages[0].GetHeaderFieldParameterBody("Content-Disposition", "filename"));
 			Assert.Equal("Minutes of the budget meeting in March", mail.Subject);
 			Assert.Equal(new DateTime(2026, 3, 3, 1, 20, 30, DateTimeKind.Utc), mail.GetDate().ToUniversalTime());
 			Assert.StartsWith("see file_name.txt and a=b", mail.Body);

@@ -182,9 +182,10 @@ namespace Garvalia.Net.RFC.Entities
                 {
                     using( ByteBuffer buffer = new ByteBuffer( source ) )
                     {
-                        if( -1 != buffer.Find( RFCAscii.FoldingWhiteSpace , 0 ) )
+                        if( -1 != buffer.Find( RFCAscii.FoldingWhiteSpace , 0 )
+                            || -1 != buffer.Find( new byte[]{ Ascii.CR, Ascii.LF, Ascii.HT } , 0 ) )
                         {
-                            buffer.Strip( RFCAscii.FoldingWhiteSpace );
+                            buffer.Strip( new byte[]{ Ascii.CR, Ascii.LF, Ascii.SP, Ascii.HT } );
 
                             source  = buffer.ReadAll();
                         }
