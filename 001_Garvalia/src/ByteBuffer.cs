@@ -209,7 +209,7 @@ namespace Garvalia
 		/// <param name="size"></param>
 		public ByteBuffer(int size)
 		{
-			// A size of 0 is accepted, but Write can never grow it, because doubling 0 stays 0.
+			// A size of 0 is accepted; Write grows it to 1 before doubling.
 			if (size < 0)
 			{
 				throw new ArgumentException(StringProvider.GetString("1040890008"),"size");
@@ -425,16 +425,16 @@ namespace Garvalia
 			}
 			else if(_BufferMode == BufferMode.UseStream)
 			{
-				if(_Stream != null)
+				if(_Stream != null && _DisposeStream)
 				{
-					// The stream is closed even when _DisposeStream is false, so a caller-supplied
-					// stream is closed here too.
+					// A caller-supplied stream (_DisposeStream false) is left open for its owner.
 					_Stream.Close();
 					_Stream.Dispose();
 					_Stream = null;
 				}
 				// デフォルトの作業生成機構が Stream を作成して返す。
 				_Stream = StreamCreator.CreateStream();
+				_DisposeStream = true;
 			}
 		}
 		/// <summary>
@@ -499,7 +499,7 @@ namespace Garvalia
 		{
 			// ストリップするバイトがなければ何もしない
 			if(stripBytes == null) throw new ArgumentException(StringProvider.GetString("1040890009"),"stripbytes") ;
-			if(_Buffer == null) return;
+			if(_Buffer == null && _Stream == null) return;
 			int readCount = 0;
 			// ストリップ結果を格納するbyte[]
 			byte[] buff = new byte[WrittenBytes];
@@ -568,7 +568,7 @@ namespace Garvalia
 				if(BufferSize < WrittenBytes + data.Length)
 				{
 					// サイズ倍増
-					while(BufferSize < WrittenBytes + data.Length) BufferSize *= 2;
+					while(BufferSize < WrittenBytes + data.Length) BufferSize = Math.Max(BufferSize * 2, 1);
 					// 新しい配列に現行の配列をコピー
 					byte[] newBuffer = new byte[BufferSize];
 					// Only the old contents are copied; the extra space stays zeroed.
@@ -810,17 +810,17 @@ namespace Garvalia
 		/// <returns>検索結果</returns>
 		public virtual int FindAny(byte[] target, int startindex)
 		{
-			int leftMostIndex;
+			int leftMostIndex = -1;
+			int index;
 			foreach(byte b in target)
 			{
-				// Targets are tried in array order and the first one found wins. It is not
-				// necessarily the leftmost match overall.
-				if((leftMostIndex = Find(new byte[]{b},startindex))!= -1)
+				// Every target is tried, and the leftmost match overall wins.
+				if((index = Find(new byte[]{b},startindex))!= -1 && (leftMostIndex == -1 || index < leftMostIndex))
 				{
-					return leftMostIndex;
+					leftMostIndex = index;
 				}
 			}
-			return -1;
+			return leftMostIndex;
 		}
 		/// <summary>
 		/// 分割を行います。バイト列で指定された位置を検索して、それより前のバイト列を抽出します。 
@@ -852,8 +852,8 @@ namespace Garvalia
 				// 見つかった位置までのbyte[]を抽出して、その間の区切り文字を読み進める
 				result.Add(Read(index-ReadBytes));
 				Read(separator.Length);
-				// １バイト進める
-				index++;
+				// 区切り文字の後ろから次を探す
+				index = ReadBytes;
 			}
 			// 絶対他にパターンが存在するため最後のbyte[]を抽出して終了
 			result.Add(Read(RemainBytes));
@@ -889,8 +889,8 @@ namespace Garvalia
 						return Extract(i,Length-i);
 					}
 				}
-				// If every byte matches target, the whole data is returned, not an empty array.
-				return Extract(0,Length);
+				// If every byte matches target, an empty array is returned.
+				return new byte[0];
 			}
 		}
 		
@@ -932,7 +932,8 @@ namespace Garvalia
 		public bool StartsWith(byte[] begin)
 		{
 			if(begin == null) throw new ArgumentNullException("begin",StringProvider.GetString("1040890006"));
-			// No length check is made; a prefix longer than the data reads past WrittenBytes.
+			// A prefix longer than the data can never match.
+			if(WrittenBytes < begin.Length) return false;
 			for(int i=0;i<begin.Length;i++)
 			{
 				if(GetByte(i) != begin[i])

@@ -56,9 +56,10 @@ namespace Garvalia.Tests
 			using (ByteBuffer buffer = new ByteBuffer(A("ab;c:d")))
 			{
 				Assert.Equal(2, buffer.FindAny(A(";x"), 0));
-				Assert.Equal(4, buffer.FindAny(A(":;"), 0));
+				Assert.Equal(2, buffer.FindAny(A(":;"), 0));
 				Assert.Equal(-1, buffer.FindAny(A("xyz"), 0));
 				Assert.True(buffer.StartsWith(A("ab")));
+				Assert.False(buffer.StartsWith(A("ab;c:d and more")));
 				Assert.True(buffer.EndsWith(A(":d")));
 				Assert.False(buffer.EndsWith(A("longer than the data")));
 				buffer.Strip(A(";:"));
@@ -72,6 +73,22 @@ namespace Garvalia.Tests
 				buffer.LTrim();
 				Assert.Equal("x ", S(buffer.ReadAll()));
 			}
+			using (ByteBuffer buffer = new ByteBuffer(A(" \t ")))
+			{
+				buffer.LTrim();
+				Assert.Equal(0, buffer.Length);
+			}
+			using (ByteBuffer buffer = new ByteBuffer(0))
+			{
+				buffer.Write(A("a----b"));
+				ByteArrayCollection parts = buffer.Split(A("--"));
+				Assert.Equal(new string[] { "a", "", "b" }, new string[] { S(parts[0]), S(parts[1]), S(parts[2]) });
+			}
+			using (ByteBuffer buffer = new ByteBuffer(A("a;b"), ByteBuffer.BufferMode.UseStream))
+			{
+				buffer.Strip(A(";"));
+				Assert.Equal("ab", S(buffer.ReadAll()));
+			}
 			using (MemoryStream stream = new MemoryStream())
 			{
 				using (ByteBuffer buffer = new ByteBuffer(stream, false))
@@ -81,6 +98,8 @@ namespace Garvalia.Tests
 					Assert.True(buffer.EndsWith(A("tail")));
 					Assert.Equal("streamed", S(buffer.ReadLine()));
 					Assert.Equal("tail", S(buffer.ReadLine()));
+					buffer.Reset();
+					Assert.True(stream.CanWrite);
 				}
 				Assert.Equal("streamed\r\ntail", S(stream.ToArray()));
 			}
@@ -107,6 +126,8 @@ namespace Garvalia.Tests
 			Assert.StartsWith("caf=C3=A9=20=3D=20x", S(encoded));
 			Assert.Equal(text, Encoding.UTF8.GetString(qp.Decode(encoded)));
 			Assert.Equal("ab", S(qp.Decode(A("a=\r\nb"))));
+			Assert.Equal(new byte[] { 1, 0, 2 }, qp.Decode(qp.Encode(new byte[] { 1, 0, 2 })));
+			Assert.Equal(qp.Encode(A("a b")).Length, qp.ComputeEncodedBytes(A("a b")));
 			Assert.Equal("caf\u00e9", QuotedPrintableTransform.FromByte(A("caf=C3=A9"), Encoding.UTF8));
 
 			Garvalia.Net.RFC.MIME.MIMEContentMessage html = new Garvalia.Net.RFC.MIME.MIMEContentMessage(Encoding.UTF8);
@@ -137,6 +158,29 @@ namespace Garvalia.Tests
 			// A key longer than the 64-byte block is hashed first (RFC 2104 2).
 			Assert.Equal("7144c488a2f7e1c80c30eda722629450", Hex(new HMACMD5Transform(new string('k', 80)).Encode(A("long key"))));
 			Assert.Throws<NotSupportedException>(() => new MD5Transform().Decode(A("x")));
+			// Hashes from several threads at once each match their input.
+			bool[] same = new bool[4];
+			Thread[] threads = new Thread[same.Length];
+			for (int t = 0; t < threads.Length; t++)
+			{
+				int n = t;
+				threads[n] = new Thread(delegate()
+				{
+					byte[] input = new byte[1000 + n];
+					byte[] expected = System.Security.Cryptography.SHA1.Create().ComputeHash(input);
+					same[n] = true;
+					for (int i = 0; i < 2000; i++)
+					{
+						same[n] &= Hex(expected) == Hex(new SHA1Transform().Encode(input));
+					}
+				});
+				threads[n].Start();
+			}
+			foreach (Thread thread in threads)
+			{
+				thread.Join();
+			}
+			Assert.Equal(new bool[] { true, true, true, true }, same);
 			Assert.Throws<NotSupportedException>(() => new SHA1Transform().Decode(A("x")));
 		}
 
@@ -241,6 +285,23 @@ namespace Garvalia.Tests
 			}
 		}
 
+		[CustomOperation("Garvalia.Tests.CoreTests+EchoOperation")]
+		public class Gadget : Widget
+		{
+		}
+
+		public class StepOperation : StateableOperationBase
+		{
+			public override void Operate(IOperatable opr)
+			{
+				AddState(new State("step", 1));
+			}
+		}
+
+		public class ChainOperation : CompoundOperation
+		{
+		}
+
 		[Fact]
 		public void NamedOperations()
 		{
@@ -266,6 +327,27 @@ namespace Garvalia.Tests
 			}, 21);
 			Assert.True(done.WaitOne(10000));
 			Assert.Equal(42, result);
+
+			// Commands started together each get their own result; a failing one reaches its callback.
+			object[] results = new object[3];
+			CountdownEvent all = new CountdownEvent(3);
+			((IAsyncCommandOperatable)widget).AsyncRunCommand("Twice", delegate(AsyncOperationState state) { results[0] = state.Result; all.Signal(); }, 5);
+			((IAsyncCommandOperatable)widget).AsyncRunCommand("Echo", delegate(AsyncOperationState state) { results[1] = state.Result; all.Signal(); }, "a");
+			((IAsyncCommandOperatable)widget).AsyncRunCommand("Missing", delegate(AsyncOperationState state) { results[2] = state.Result; all.Signal(); });
+			Assert.True(all.Wait(10000));
+			Assert.Equal(10, results[0]);
+			Assert.Equal("ECHO:A", results[1]);
+			Assert.IsType<ArgumentException>(results[2]);
+
+			Assert.Equal("echo:g", new Gadget().RunCommand("Echo", "g"));
+
+			ChainOperation inner = new ChainOperation();
+			inner.AddOperation(new StepOperation());
+			ChainOperation outer = new ChainOperation();
+			outer.AddOperation(inner);
+			outer.Init();
+			outer.Operate(widget);
+			Assert.True(outer.HasState("step"));
 
 			Widget xml = new Widget();
 			XmlDocument doc = new XmlDocument();

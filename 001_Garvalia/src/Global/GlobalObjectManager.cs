@@ -116,16 +116,10 @@ namespace Garvalia.Global
         public PropertyDescriptorCollection GetProperties(Attribute[] attributes)
         {
 
-            if (globalizedProps == null)
-            {
+            // A filtered collection is made anew; only the unfiltered one is kept.
+            PropertyDescriptorCollection props = TypeDescriptor.GetProperties(REALTARGET, attributes, true);
 
-                PropertyDescriptorCollection props = TypeDescriptor.GetProperties(REALTARGET, attributes, true);
-
-                globalizedProps = InitPropertyDescriptorCollection(props);
-
-            }
-
-            return globalizedProps;
+            return InitPropertyDescriptorCollection(props);
 
         }
 

@@ -122,7 +122,6 @@ namespace Garvalia.Operations {
 		/// </summary>
 		/// <returns></returns>
 		public object GetResult() {
-			_StatMan.Reset();
 			//オペレーションの結果が空だったときは、前の値をそのまま使い回す
 			return _Result;
 		}

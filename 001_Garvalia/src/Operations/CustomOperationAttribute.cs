@@ -33,7 +33,12 @@ namespace Garvalia.Operations {
 			string[] typeNames = operationTypes.Split(',');
 			Type type = null;
 			foreach (string typeName in typeNames) {
-				type = System.Reflection.Assembly.GetCallingAssembly().GetType(typeName, true, true);
+				// The attribute is made by reflection, so the type is looked for in every loaded assembly.
+				type = null;
+				foreach (System.Reflection.Assembly assembly in AppDomain.CurrentDomain.GetAssemblies()) {
+					if ((type = assembly.GetType(typeName.Trim(), false, true)) != null) break;
+				}
+				if (type == null) type = Type.GetType(typeName.Trim(), true, true);
 				if (type != null) {
 					list.Add(type);
 				}

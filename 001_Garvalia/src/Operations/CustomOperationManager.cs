@@ -54,10 +54,6 @@ namespace Garvalia.Operations {
 
 		private IDictionary OPERATIONS = new Hashtable();
 
-		private AsyncOperationState _AsyncState = null;
-
-		private AsyncOperationCallback _AscyncCallback = null;
-
 		/// <summary>
 		/// Inherits form IDisposable.
 		/// </summary>
@@ -207,11 +203,14 @@ namespace Garvalia.Operations {
 			}
 			if (OPERATIONS.Contains(command)) {
 				IOperation opr = (IOperation)OPERATIONS[command];
-				opr.Init();
-				opr.SetParameter(parameters);
-				opr.Operate(REAL_TARGET);
-				object result = opr.GetResult();
-				return result;
+				// One operation instance serves every call of its command, so calls take turns.
+				lock (opr) {
+					opr.Init();
+					opr.SetParameter(parameters);
+					opr.Operate(REAL_TARGET);
+					object result = opr.GetResult();
+					return result;
+				}
 			}
 			else {
 				throw new ArgumentException(StringProvider.GetString("1040110010"));
@@ -225,32 +224,35 @@ namespace Garvalia.Operations {
 		/// <param name="callback"></param>
 		/// <param name="parameters"></param>
 		public void AsyncRunCommand(string command, AsyncOperationCallback callback, params object[] parameters) {
-			_AsyncState = new AsyncOperationState(REAL_TARGET, command, parameters);
-			_AscyncCallback = callback;
-			ThreadStart asynthesia = new ThreadStart(AsyncRunCommandCore);
+			AsyncOperationState state = new AsyncOperationState(REAL_TARGET, command, parameters);
+			ThreadStart asynthesia = delegate() { AsyncRunCommandCore(state, callback); };
 			Thread transaction = new Thread(asynthesia);
 			transaction.Start();
 		}
 
 		/// <summary>
 		/// Core interface of AsyncRunCommand which do async operation and triggers specified callback method with result.
+		/// An exception that the command throws is handed to the callback as its result.
 		/// </summary>
-		private void AsyncRunCommandCore() {
+		private void AsyncRunCommandCore(AsyncOperationState state, AsyncOperationCallback callback) {
 
-			string command = _AsyncState.OperationName;
+			string command = state.OperationName;
 
-			object[] parameters = _AsyncState.Parameters;
+			object[] parameters = state.Parameters;
 
-			object result = this.RunCommand(command, parameters);
-
-			_AsyncState.Result = result;
-			
-			if (_AscyncCallback != null) {
-				_AscyncCallback.Invoke(_AsyncState);
+			object result;
+			try {
+				result = this.RunCommand(command, parameters);
+			}
+			catch (Exception e) {
+				result = e;
 			}
 
-			_AscyncCallback = null;
-			_AsyncState = null;
+			state.Result = result;
+			
+			if (callback != null) {
+				callback.Invoke(state);
+			}
 
 		}
 
@@ -307,7 +309,8 @@ namespace Garvalia.Operations {
 				Type type = opr.GetType();
 				MethodInfo[] methods = type.GetMethods();
 				foreach (MethodInfo method in methods) {
-					if (method.Name.Equals(_MethodName)) {
+					// Of overloads, the one that takes as many parameters as were passed.
+					if (method.Name.Equals(_MethodName) && method.GetParameters().Length == (GetParameters() == null ? 0 : GetParameters().Length)) {
 						SetResult(method.Invoke(opr, GetParameters()));
 						break;
 					}

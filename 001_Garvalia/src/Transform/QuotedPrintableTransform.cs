@@ -146,9 +146,10 @@ namespace Garvalia.Transform
                     byte line = value[i];
                     if (line == this._EncChar)
                     {
-                        if ((value.Length >= i + 2) &&
+                        // A soft line break, or an escape with no two bytes left after it.
+                        if ((value.Length <= i + 2) || (
                             value[i + 1] == Ascii.CR &&
-                            value[i + 2] == Ascii.LF)
+                            value[i + 2] == Ascii.LF))
                         {
                             i += 2;
                         }
@@ -175,10 +176,7 @@ namespace Garvalia.Transform
                             }
                             else
                             {
-                                if (byte2 != 0)
-                                {
-                                    buffer.Write(byte2);
-                                }
+                                buffer.Write(byte2);
                             }
                         }
                     }
@@ -210,14 +208,7 @@ namespace Garvalia.Transform
             {
                 if (MustEncode(line))
                 {
-                    if (line == Ascii.SP)
-                    {
-                        count++;
-                    }
-                    else
-                    {
-                        count += 3;
-                    }
+                    count += 3;
                 }
                 else
                 {

@@ -25,8 +25,10 @@ namespace Garvalia.Security.EncryptTransform {
 		/// <param name="value">Value to be encoded.</param>
 		/// <returns>Encoded value.</returns>
 		public byte[] Encode(byte[] value) {
-			using (ICryptoTransform encryptor = des.CreateEncryptor(key, key)) {
-				return encryptor.TransformFinalBlock(value, 0, value.Length);
+			lock (des) {
+				using (ICryptoTransform encryptor = des.CreateEncryptor(key, key)) {
+					return encryptor.TransformFinalBlock(value, 0, value.Length);
+				}
 			}
 		}
 
@@ -36,8 +38,10 @@ namespace Garvalia.Security.EncryptTransform {
 		/// <param name="value">Value to be decoded.</param>
 		/// <returns>Decoded value.</returns>
 		public byte[] Decode(byte[] value) {
-			using (ICryptoTransform decryptor = des.CreateDecryptor(key, key)) {
-				return decryptor.TransformFinalBlock(value, 0, value.Length);
+			lock (des) {
+				using (ICryptoTransform decryptor = des.CreateDecryptor(key, key)) {
+					return decryptor.TransformFinalBlock(value, 0, value.Length);
+				}
 			}
 		}
 

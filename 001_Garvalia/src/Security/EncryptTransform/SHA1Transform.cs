@@ -20,7 +20,9 @@ namespace Garvalia.Security.EncryptTransform {
 		/// <param name="value">Value to be encoded.</param>
 		/// <returns>Encoded value.</returns>
 		public virtual byte[] Encode(byte[] value) {
-			return sha1.ComputeHash(value, 0, value.Length);
+			lock (sha1) {
+				return sha1.ComputeHash(value, 0, value.Length);
+			}
 		}
 
 		/// <summary>
