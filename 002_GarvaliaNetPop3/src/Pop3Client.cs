@@ -241,15 +241,20 @@ namespace Garvalia.Net.Pop3
 			RunCommand("ReceiveMessages");
 		}
 		/// <summary>
-		/// The earlier flag is restored only if RunCommand returns normally; an exception leaves
-		/// the new value in place.
+		/// The earlier flag is restored afterwards, also when RunCommand throws.
 		/// </summary>
 		public void ReceiveAllMessages(bool deleteAfterReceive)
 		{
 			bool b = _DeleteAfterReceive;
 			this.DeleteAfterReceive = deleteAfterReceive;
-			RunCommand("ReceiveMessages");
-			_DeleteAfterReceive = b;
+			try
+			{
+				RunCommand("ReceiveMessages");
+			}
+			finally
+			{
+				_DeleteAfterReceive = b;
+			}
 		}
 
 		/// <summary>

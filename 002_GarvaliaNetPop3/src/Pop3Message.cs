@@ -142,9 +142,17 @@ namespace Garvalia.Net.Pop3
 						}
 						base.FromMessageSource(byteMessageSource);
 						string charset = GetHeaderFieldParameterBody("Content-Type", "charset");
-						// Falls back to ASCII when Content-Type carries no charset.
-						_MailMessage = new Mail.MailMessage((charset != null) ?
-							Encoding.GetEncoding(charset) : Encoding.ASCII);
+						// Falls back to ASCII when Content-Type carries no charset, or one the
+						// runtime does not know.
+						Encoding encoding = Encoding.ASCII;
+						try
+						{
+							if (charset != null) encoding = Encoding.GetEncoding(charset);
+						}
+						catch (ArgumentException)
+						{
+						}
+						_MailMessage = new Mail.MailMessage(encoding);
 						_MailMessage.MessageSource = byteMessageSource;
 					}
 					else if(lowerCommand.StartsWith("list") || lowerCommand.StartsWith("uidl"))

@@ -76,8 +76,12 @@ namespace Garvalia.Net.RFC.MIME {
           base.SetHeaderFieldParameterBody("charset", base.Encoding.WebName, true);
         }
         string charset = base.GetHeaderFieldParameterBody("charset");
-        // An unknown charset name makes Encoding.GetEncoding throw, and construction fails.
-        base.Encoding = Encoding.GetEncoding(charset);
+        // A charset name the runtime does not know leaves the current encoding.
+        try {
+          base.Encoding = Encoding.GetEncoding(charset);
+        }
+        catch (ArgumentException) {
+        }
       }
     }
 

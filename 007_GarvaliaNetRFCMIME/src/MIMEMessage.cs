@@ -426,11 +426,17 @@ namespace Garvalia.Net.RFC.MIME
 		/// </remarks>
 		protected override Encoding GetEncoding()
 		{
-			// A charset given in Content-Type overrides the base encoding; a charset name the
-			// platform does not know makes GetEncoding throw.
+			// A charset given in Content-Type overrides the base encoding, unless the platform
+			// does not know its name.
 			string name = GetHeaderFieldParameterBody("Content-Type", "charset");
-			if (name != null)
-				return Encoding.GetEncoding(name);
+			try
+			{
+				if (name != null)
+					return Encoding.GetEncoding(name);
+			}
+			catch (ArgumentException)
+			{
+			}
 			return base.GetEncoding();
 		}
 	}

@@ -194,6 +194,14 @@ namespace Garvalia.Tests
 				client.RunCommand("PopBeforeSmtp", "alice", "secret");
 				Assert.False(client.Socket.Connected);
 			}
+			using (Pop3Client client = new Pop3Client(Host, Pop3Port))
+			{
+				client.AuthType = Pop3AuthType.Apop;
+				client.RunCommand("PopBeforeSmtp", "alice", "secret");
+				Assert.False(client.Socket.Connected);
+				Assert.Throws<Pop3Exception>(() => client.RunCommand("PopBeforeSmtp", "alice", "wrong"));
+				Assert.False(client.Socket.Connected);
+			}
 		}
 
 		[Fact]
@@ -304,7 +312,7 @@ namespace Garvalia.Tests
 				client.RunCommand("SmtpMailFromCommand", "<bob@example.test>");
 				client.RunCommand("SmtpRcptToCommand", "<alice@example.test>");
 				SmtpResponse data = (SmtpResponse)client.RunCommand("SmtpDataCommand",
-					Encoding.ASCII.GetBytes("Subject: raw\r\nContent-Type: text/plain\r\n\r\n.\r\n..two\r\nend\r\n"));
+					Encoding.ASCII.GetBytes("Subject: raw\r\nContent-Type: text/plain; charset=x-unknown\r\n\r\n.\r\n..two\r\nend\r\n"));
 				Assert.StartsWith("250", data.Status);
 				Assert.StartsWith("221", ((SmtpResponse)client.RunCommand("SmtpQuitCommand")).Status);
 			}

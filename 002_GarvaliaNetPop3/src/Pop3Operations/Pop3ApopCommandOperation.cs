@@ -18,8 +18,8 @@ namespace Garvalia.Net.Pop3.Pop3Operations
 		#region Methods
 
 		/// <summary>
-		/// Expects exactly one string parameter, the greeting timestamp including its angle
-		/// brackets.
+		/// Expects the greeting timestamp including its angle brackets, then optionally the user and
+		/// the password, which otherwise come from the client.
 		/// </summary>
 		public override void Operate( Garvalia.Operations.IOperatable opr )
 		{
@@ -31,7 +31,7 @@ namespace Garvalia.Net.Pop3.Pop3Operations
 				throw new ArgumentNullException();
 			}
 
-			if ( 1 == parameters.Length	&& parameters[0] is string )
+			if ( 1 <= parameters.Length	&& parameters[0] is string )
 			{
 				timeStamp = (string)parameters[0];
 			}
@@ -56,7 +56,9 @@ namespace Garvalia.Net.Pop3.Pop3Operations
 				
 					// The digest is MD5 over the ASCII bytes of the timestamp followed directly by
 					// the password, with no separator.
-					byte[] digest = transform.Encode( System.Text.Encoding.ASCII.GetBytes( timeStamp +	client.Pass ) );
+					string user = ( 3 == parameters.Length && parameters[1] is string ) ? (string)parameters[1] : client.User;
+					string pass = ( 3 == parameters.Length && parameters[2] is string ) ? (string)parameters[2] : client.Pass;
+					byte[] digest = transform.Encode( System.Text.Encoding.ASCII.GetBytes( timeStamp +	pass ) );
 
 					System.Text.StringBuilder hashString = new System.Text.StringBuilder();
 				
@@ -69,7 +71,7 @@ namespace Garvalia.Net.Pop3.Pop3Operations
 				
 					string md5password = hashString.ToString();
 
-					IResponseMessage response = client.SendReceive( new Pop3Request( string.Format( "APOP {0} {1}\r\n", client.User, md5password ) ) );
+					IResponseMessage response = client.SendReceive( new Pop3Request( string.Format( "APOP {0} {1}\r\n", user, md5password ) ) );
 
 					SetResult( response );
 				}

@@ -65,36 +65,40 @@ namespace Garvalia.Net.Pop3.Pop3Operations
 				client.Connect();
 			}
 
-			response = (IResponseMessage)client.RunCommand("Pop3Listen");
-
-			status = ((Pop3Response)response).Status;
-
-			// The timestamp runs from '<' to '>' inclusive. "+OK ready <1.2@h>" gives "<1.2@h>".
-			int md5HashKeyStart = status.IndexOf( '<' );
-			int md5HashKeyEnd = status.IndexOf( '>' );
-
-			// A '<' at index 0, or a greeting with no timestamp, means plain USER/PASS is used
-			// even when Apop is configured.
-			if ( md5HashKeyStart > 0 && md5HashKeyEnd > md5HashKeyStart )
+			try
 			{
-				md5HashKey = status.Substring( md5HashKeyStart, (md5HashKeyEnd - md5HashKeyStart) + 1 );
-			}
+				response = (IResponseMessage)client.RunCommand("Pop3Listen");
 
-			if ( Pop3AuthType.Apop == client.AuthType && null != md5HashKey )
-			{
-				// The APOP command reads client.Pass, not the password parameter.
-				response = (IResponseMessage)client.RunCommand( "Pop3ApopCommand", md5HashKey );
-			}
-			else
-			{
-				response = (IResponseMessage)client.RunCommand( "Pop3UserCommand", user );
-				response = (IResponseMessage)client.RunCommand( "Pop3PassCommand", password );
-			}
-			
-			response = (IResponseMessage)client.RunCommand( "Pop3QuitCommand" );
+				status = ((Pop3Response)response).Status;
 
-			// Closed after QUIT, whichever login path was taken.
-			client.Close();
+				// The timestamp runs from '<' to '>' inclusive. "+OK ready <1.2@h>" gives "<1.2@h>".
+				int md5HashKeyStart = status.IndexOf( '<' );
+				int md5HashKeyEnd = status.IndexOf( '>' );
+
+				// A '<' at index 0, or a greeting with no timestamp, means plain USER/PASS is used
+				// even when Apop is configured.
+				if ( md5HashKeyStart > 0 && md5HashKeyEnd > md5HashKeyStart )
+				{
+					md5HashKey = status.Substring( md5HashKeyStart, (md5HashKeyEnd - md5HashKeyStart) + 1 );
+				}
+
+				if ( Pop3AuthType.Apop == client.AuthType && null != md5HashKey )
+				{
+					response = (IResponseMessage)client.RunCommand( "Pop3ApopCommand", md5HashKey, user, password );
+				}
+				else
+				{
+					response = (IResponseMessage)client.RunCommand( "Pop3UserCommand", user );
+					response = (IResponseMessage)client.RunCommand( "Pop3PassCommand", password );
+				}
+				
+				response = (IResponseMessage)client.RunCommand( "Pop3QuitCommand" );
+			}
+			finally
+			{
+				// Closed after QUIT, whichever login path was taken, and also when a step throws.
+				client.Close();
+			}
 		}
 
 		#endregion

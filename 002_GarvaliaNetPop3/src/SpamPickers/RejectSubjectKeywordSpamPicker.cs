@@ -40,7 +40,7 @@ namespace Garvalia.Net.Pop3.SpamPickers
 
 		public static void AddRejectKeyword( string keyword )
 		{
-			// Adds lock on the type object. IsSpam enumerates the list without taking that lock.
+			// Adds lock on the type object, as do RejectKeywords and IsSpam when they read the list.
 			lock( typeof(RejectSubjectKeywordSpamPicker) )
 			{
 				_RejectKeywords.Add( keyword );
@@ -56,11 +56,14 @@ namespace Garvalia.Net.Pop3.SpamPickers
 			get
 			{
 				// Returns a copy, so changing the array leaves the shared list untouched.
-				string[] resultKeywords = (string[])Array.CreateInstance( typeof(string), _RejectKeywords.Count );
+				lock( typeof(RejectSubjectKeywordSpamPicker) )
+				{
+					string[] resultKeywords = (string[])Array.CreateInstance( typeof(string), _RejectKeywords.Count );
 
-				_RejectKeywords.CopyTo(resultKeywords);
+					_RejectKeywords.CopyTo(resultKeywords);
 
-				return resultKeywords;
+					return resultKeywords;
+				}
 			}
 		}
 
@@ -72,7 +75,7 @@ namespace Garvalia.Net.Pop3.SpamPickers
 
 				if  ( null != subject && 0 < subject.Length )
 				{
-					foreach( string keyword in _RejectKeywords )
+					foreach( string keyword in RejectKeywords )
 					{
 						// Uses a culture-sensitive substring search; any keyword match marks the
 						// mail.
