@@ -217,8 +217,8 @@ namespace Garvalia.Net.Smtp
                 // An SMTP reply is complete when its last line has a space right after the
                 // three-digit code (a dash there marks a continuation line) and the buffer ends in
                 // CRLF. For "250-SIZE\r\n250 OK\r\n" the last line is "250 OK", so the reply is
-                // complete.
-                if (check[3] == Ascii.SP && recvBytes.EndsWith(new byte[] { Ascii.CR, Ascii.LF }))
+                // complete. A line too short to hold the code yet is not.
+                if (check.Length > 3 && check[3] == Ascii.SP && recvBytes.EndsWith(new byte[] { Ascii.CR, Ascii.LF }))
                 {
                     return true;
                 }
