@@ -342,18 +342,23 @@ namespace Garvalia.Net.Mail
 		[Serializable()]
 		public class DefaultMessageIdGenerator : IStringGenerator
 		{
+			private static readonly System.Random _Random = new System.Random();
+
 			/// <summary>seed から取得した情報と、現在の時刻から uid を作成します。</summary>
 			/// <remarks>M</remarks>
 			public string Create(object seed)
 			{
-				// Seeding with the millisecond gives at most 1000 different random values, so two
-				// ids made in the same second can be the same.
-				System.Random rnd = new System.Random(DateTime.Now.Millisecond);
+				// One generator serves every call, so ids made in the same second differ.
+				int next;
+				lock (_Random)
+				{
+					next = _Random.Next();
+				}
 				DateTime now = DateTime.Now;
 
 				// A timestamp in seconds plus a random hex suffix, for example
 				// 20240105093007_1a2b3c.
-				String uidstr = String.Format("{0:0000}{1:00}{2:00}{3:00}{4:00}{5:00}_{6:x2}", now.Year, now.Month, now.Day, now.Hour, now.Minute, now.Second, rnd.Next());
+				String uidstr = String.Format("{0:0000}{1:00}{2:00}{3:00}{4:00}{5:00}_{6:x2}", now.Year, now.Month, now.Day, now.Hour, now.Minute, now.Second, next);
 
 				MailContext context = seed as MailContext;
 				if ((context != null) && (context.SenderAddress != null))

@@ -114,11 +114,12 @@ namespace Garvalia.Net.Mail
 			RunCommand("AddBcc", displayName, addrSpec);
 		}
 		/// <summary>
-		/// The group is passed together with a separate display name for the group header entry.
+		/// The group is added to the address-list header field named by fieldName, such as "To" or
+		/// "Cc"; the group's own name is its display name.
 		/// </summary>
-		public void AddGroup(string displayName, RFCGroup group)
+		public void AddGroup(string fieldName, RFCGroup group)
 		{
-			RunCommand("AddGroup", displayName, group);
+			RunCommand("AddGroup", fieldName, group);
 		}
 
 	}

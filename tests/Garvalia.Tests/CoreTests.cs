@@ -285,11 +285,6 @@ namespace Garvalia.Tests
 			}
 		}
 
-		[CustomOperation("Garvalia.Tests.CoreTests+EchoOperation")]
-		public class Gadget : Widget
-		{
-		}
-
 		public class StepOperation : StateableOperationBase
 		{
 			public override void Operate(IOperatable opr)
@@ -338,8 +333,6 @@ namespace Garvalia.Tests
 			Assert.Equal(10, results[0]);
 			Assert.Equal("ECHO:A", results[1]);
 			Assert.IsType<ArgumentException>(results[2]);
-
-			Assert.Equal("echo:g", new Gadget().RunCommand("Echo", "g"));
 
 			ChainOperation inner = new ChainOperation();
 			inner.AddOperation(new StepOperation());

@@ -122,6 +122,11 @@ namespace Garvalia.Tests
 			string id = context.GetMessageId();
 			Assert.Matches("^<[^@<>]+@[^@<>]+>$", id);
 			Assert.NotEqual(id, context.GetMessageId());
+			System.Collections.Generic.HashSet<string> ids = new System.Collections.Generic.HashSet<string>();
+			for (int i = 0; i < 20; i++)
+			{
+				Assert.True(ids.Add(context.GetMessageId()));
+			}
 			context.MessageIdGenerator = new MessageTests.FixedString("<fixed@example.test>");
 			MailMessage mail = new MailMessage(Encoding.ASCII);
 			mail.Body = "x";
@@ -186,6 +191,12 @@ namespace Garvalia.Tests
 			mail.RemoveMailMessage(html);
 			Assert.Single(mail.GetMailMessages());
 			Assert.Equal("text/plain", mail.GetMailMessages()[0].ContentType);
+
+			mail.AddMailMessage(html);
+			MIMEMessage related = new MIMEMessage(Encoding.ASCII);
+			related.SetHeaderFieldBody("Content-Type", "multipart/related", true);
+			mail.MIMEMessages[0].MIMEMessages.Add(related);
+			Assert.Equal(2, mail.GetMailMessages().Length);
 		}
 
 		[Fact]
@@ -216,6 +227,13 @@ namespace Garvalia.Tests
 			Assert.Equal(new byte[] { 137, 80, 78, 71, 0, 255 }, attachments[0].BinaryBody);
 			Assert.Equal("picture.png", attachments[0].GetHeaderFieldParameterBody("Content-Disposition", "filename"));
 			Assert.StartsWith("see attached", back.Body);
+
+			MIMEMessage nested = new MIMEMessage(Encoding.ASCII);
+			nested.SetHeaderFieldBody("Content-Type", "multipart/mixed", true);
+			mail.MIMEMessages[0].MIMEMessages.Add(nested);
+			Assert.Single(mail.GetAttachments());
+			mail.RemoveMailMessage(mail.GetMailMessages()[0]);
+			Assert.True(mail.MIMEMessages[0].MIMEMessages.Contains(picture));
 		}
 
 		[Fact]
@@ -229,6 +247,8 @@ namespace Garvalia.Tests
 			Assert.Throws<MailException>(() => mail.AddAttachment(attachment));
 			Assert.Throws<ArgumentException>(() => mail.RunCommand("CreateAttachment", 42));
 			Assert.Throws<ArgumentException>(() => mail.RunCommand("NoSuchCommand"));
+			mail.Body = "b";
+			Assert.Throws<ArgumentException>(() => mail.RunCommand("AddMailMessage", "not a part"));
 		}
 
 		static MailMessage Original(Encoding encoding, string body)
@@ -269,7 +289,7 @@ namespace Garvalia.Tests
 			reply = (MailMessage)source.RunCommand("GetReply");
 			Assert.Contains("list@example.test", reply.To);
 			Assert.Equal("<r0@example.test> <q1@example.test>", Parse(reply).References);
-			Assert.Equal("<r0@example.test> <q1@example.test>", Parse(reply).InReplyTo);
+			Assert.Equal("<q1@example.test>", Parse(reply).InReplyTo);
 		}
 
 		[Fact]

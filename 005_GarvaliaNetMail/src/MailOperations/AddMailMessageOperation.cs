@@ -17,6 +17,8 @@ namespace Garvalia.Net.Mail.MailOperations {
 			}
 			if(prms.Length == 1 && prms[0] is MIMEContentMessage) {
 				message = (MIMEContentMessage)prms[0];
+			} else {
+				throw new ArgumentException();
 			}
 
 			MIMEMessage target = opr as MailMessage;
@@ -31,8 +33,9 @@ namespace Garvalia.Net.Mail.MailOperations {
 			}
 
 			MIMEMessage main = target.MIMEMessages[0];
-			string main_mt = main.GetHeaderFieldBody("Content-Type").ToLower();
-			string mty_mt = message.GetHeaderFieldBody("Content-Type").ToLower();
+			// A part with no Content-Type is text/plain (RFC 2045 5.2).
+			string main_mt = (main.GetHeaderFieldBody("Content-Type") ?? "text/plain").ToLower();
+			string mty_mt = (message.GetHeaderFieldBody("Content-Type") ?? "text/plain").ToLower();
 
 			if(main_mt.Equals("multipart/mixed")) {
 				if(main.MIMEMessages.Count == 0) {
@@ -42,7 +45,7 @@ namespace Garvalia.Net.Mail.MailOperations {
 				// Under mixed, the first child is the body; later children are attachments and are
 				// left in place.
 				MIMEMessage first = main.MIMEMessages[0];
-				string first_mt = first.GetHeaderFieldBody("Content-Type").ToLower();
+				string first_mt = (first.GetHeaderFieldBody("Content-Type") ?? "text/plain").ToLower();
 				if(first_mt.Equals("multipart/alternative")) {
 					if(mty_mt.Equals("text/plain")) {
 						first.MIMEMessages.Insert(0, message);

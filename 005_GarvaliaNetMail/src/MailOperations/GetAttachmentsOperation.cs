@@ -25,7 +25,8 @@ namespace Garvalia.Net.Mail.MailOperations {
 				if(ct != null && ct.Equals("multipart/mixed")) {
 					if(msg.MIMEMessages.Count > 1) {
 						for(int i = 1; i < msg.MIMEMessages.Count; i++) {
-							attachments.Add(msg.MIMEMessages[i]);
+							// A multipart attachment holds no content of its own and is skipped.
+							if(msg.MIMEMessages[i] is MIMEContentMessage) attachments.Add(msg.MIMEMessages[i]);
 						}
 						if(attachments.Count > 0) {
 							MIMEContentMessage[] ats = (MIMEContentMessage[])Array.CreateInstance(typeof(MIMEContentMessage), attachments.Count);

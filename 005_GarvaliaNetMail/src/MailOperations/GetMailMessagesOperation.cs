@@ -26,10 +26,10 @@ namespace Garvalia.Net.Mail.MailOperations {
 						MIMEMessage msg2 = msg.MIMEMessages[0];
 						string ct2 = msg2.ContentType == null ? null : msg2.ContentType.ToLower();
 						if(ct2 != null && ct2.Equals("multipart/alternative")) {
-							// Children of an alternative part are added without checking their
-							// type.
+							// Children of an alternative part that are themselves multipart are
+							// skipped.
 							foreach(MIMEMessage msg3 in msg2.MIMEMessages) {
-								bodies.Add(msg3);
+								if(msg3 is MIMEContentMessage) bodies.Add(msg3);
 							}
 						} else if(ct2 != null && ct2.StartsWith("text/")) {
 							bodies.Add(msg2);
@@ -37,7 +37,7 @@ namespace Garvalia.Net.Mail.MailOperations {
 					}
 				} else if(ct != null && ct.Equals("multipart/alternative")) {
 					foreach(MIMEMessage msg2 in msg.MIMEMessages) {
-						bodies.Add(msg2);
+						if(msg2 is MIMEContentMessage) bodies.Add(msg2);
 					}
 				} else if(ct != null && ct.StartsWith("text/")) {
 					bodies.Add(msg);

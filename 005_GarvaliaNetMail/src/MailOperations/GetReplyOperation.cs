@@ -47,16 +47,17 @@ namespace Garvalia.Net.Mail.MailOperations
 			}
 
 			//'IDが存在するならリンク作成
+			// The source's In-Reply-To starts the References when the source has none (RFC 5322 3.6.4).
 			if (sourceMail.InReplyTo != null)
 			{
-				replyMail.InReplyTo = sourceMail.InReplyTo;
+				replyMail.References = sourceMail.InReplyTo;
 			}
 			if (sourceMail.References != null)
 			{
 				replyMail.References = sourceMail.References;
 			}
-			// The source id is appended to any ids copied from the source, so the reply keeps the
-			// whole thread chain.
+			// The source id is the reply's In-Reply-To and is appended to the References copied from
+			// the source, so the reply keeps the whole thread chain.
 			if (id != null)
 			{
 				RFCMsgIdListHeaderField inrelplTo = (RFCMsgIdListHeaderField) replyMail.GetCustomHeaderField("in-reply-to");

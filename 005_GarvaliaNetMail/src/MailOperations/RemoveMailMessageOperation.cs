@@ -72,7 +72,9 @@ namespace Garvalia.Net.Mail.MailOperations
 							/*本文削除*/
 							if (m1st.MIMEMessages.Contains(target) || ((m1st.MIMEMessages.Count == 1)))
 							{
-								mmsg.MIMEMessages.Clear();
+								// Only the target goes; the attachments beside it stay.
+								if (m1st.MIMEMessages.Count == 1) mmsg.MIMEMessages.Clear();
+								else m1st.MIMEMessages.Remove(target);
 							}
 							else
 							{
