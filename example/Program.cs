@@ -83,7 +83,8 @@ namespace Garvalia.Example
 						Console.WriteLine("Subject: " + received.Subject);
 						Console.WriteLine("Date:    " + received.Date);
 						Console.WriteLine("Body:    " + received.Body.TrimEnd());
-						foreach (MIMEContentMessage attachment in (MIMEContentMessage[])received.RunCommand("GetAttachments"))
+						// GetAttachments gives null for a mail with none.
+						foreach (MIMEContentMessage attachment in (MIMEContentMessage[])received.RunCommand("GetAttachments") ?? new MIMEContentMessage[0])
 						{
 							Console.WriteLine("Attachment: "
 								+ attachment.GetHeaderFieldParameterBody("Content-Disposition", "filename")

@@ -403,6 +403,8 @@ namespace Garvalia.Net
 				context.BufferSize = this.SendBufferSize;
 				Socket.BeginSend(transferData, 0, transferData.Length, SocketFlags.None, context.AsyncHandle, context);
 				context.AsyncWaitHandle(ClientAction.Send, AsyncWaitMode.Wait);
+				// A failure on the callback thread is handed back here.
+				if (context.GetData("Error") != null) throw (Exception)context.GetData("Error");
 			}
 			catch(Exception e) {
 				AsyncTransferHandle(ClientAction.Send, AsyncWaitMode.Set);
@@ -459,7 +461,20 @@ namespace Garvalia.Net
 				context.BufferSize = ReceiveBufferSize;
 				context.SetData("Delay", 0);
 				Socket.BeginReceive(transferData, 0, transferData.Length, SocketFlags.None, context.AsyncHandle, context);
-				context.AsyncWaitHandle(ClientAction.Receive, AsyncWaitMode.Wait);
+				// Gives up when ReceiveTimeout passes with no data arriving, as the socket option
+				// does for a blocking read; the socket is closed so that the pending read ends.
+				int received = 0;
+				while (!((ManualResetEvent)_WaitHandles[ClientAction.Receive]).WaitOne(ReceiveTimeout > 0 ? ReceiveTimeout : Timeout.Infinite))
+				{
+					if (context.TransferedBytes == received)
+					{
+						_Socket.Close();
+						throw new TimeoutException();
+					}
+					received = context.TransferedBytes;
+				}
+				// A failure on the callback thread is handed back here.
+				if (context.GetData("Error") != null) throw (Exception)context.GetData("Error");
 				ByteBuffer buffer = context.TransferData;
 				try
 				{
@@ -467,8 +482,8 @@ namespace Garvalia.Net
 				}
 				finally
 				{
-					// The buffer is disposed after ReadAll, so the next Receive uses a disposed
-					// buffer.
+					// The buffer is disposed after ReadAll; the next Receive's Reset gives it a new
+					// array.
 					buffer.Dispose();
 				}
 			}
@@ -565,14 +580,13 @@ namespace Garvalia.Net
 					context.Socket.EndConnect(result);
 					context.AsyncWaitHandle(ClientAction.Connect, AsyncWaitMode.Set);
 				}
-				catch (Exception e)
+				catch (Exception)
 				{
-					// The wait handle is set before the socket is closed and the error is
-					// rethrown. The exception is raised on the callback thread, so without this
-					// the thread blocked in Connect would never wake.
-					context.AsyncWaitHandle(ClientAction.Connect, AsyncWaitMode.Set);
+					// The socket is closed and the thread blocked in Connect woken, which then
+					// returns false. Nothing is thrown on the callback thread, where no caller
+					// could catch it.
 					context.Socket.Close();
-					throw new NetException(StringProvider.GetString("4040110006"), e);
+					context.AsyncWaitHandle(ClientAction.Connect, AsyncWaitMode.Set);
 				}
 			}
 		}
@@ -618,9 +632,10 @@ namespace Garvalia.Net
 					}
 				}
 				catch(Exception e) {
-					context.AsyncWaitHandle(ClientAction.Send, AsyncWaitMode.Set);
+					// Send throws the error once woken.
+					context.SetData("Error", new NetException(StringProvider.GetString("4040110011"), e));
 					context.Socket.Close();
-					throw new NetException(StringProvider.GetString("4040110011"), e);
+					context.AsyncWaitHandle(ClientAction.Send, AsyncWaitMode.Set);
 				}
 			}
 			else 
@@ -652,10 +667,9 @@ namespace Garvalia.Net
 					// written once per Receive call.
 					if (context.TransferedBytes == 0)
 					{
-						// Records the time from context creation to the first completed read. Only
-						// the Milliseconds component of the TimeSpan is taken, so a wait of 1.25 s
-						// stores 250, not 1250.
-						int delay = new TimeSpan(DateTime.Now.Ticks - context.Created.Ticks).Milliseconds;
+						// Records the time in milliseconds from context creation to the first
+						// completed read, so a wait of 1.25 s stores 1250.
+						int delay = (int)new TimeSpan(DateTime.Now.Ticks - context.Created.Ticks).TotalMilliseconds;
 						context.SetData("Delay", delay);
 					}
 					context.TransferedBytes += receivededBytes;
@@ -676,9 +690,10 @@ namespace Garvalia.Net
 					}
 				}
 				catch(Exception e) {
-					context.AsyncWaitHandle(ClientAction.Receive, AsyncWaitMode.Set);
+					// Receive throws the error once woken.
+					context.SetData("Error", e);
 					context.Socket.Close();
-					throw e;
+					context.AsyncWaitHandle(ClientAction.Receive, AsyncWaitMode.Set);
 				}
 			}
 			else

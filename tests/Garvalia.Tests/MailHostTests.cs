@@ -183,6 +183,9 @@ namespace Garvalia.Tests
 			using (Pop3Client client = Login("alice"))
 			{
 				Assert.Equal(1, Stat(client));
+				// The server sends nothing unasked: a receive gives up after ReceiveTimeout.
+				client.ReceiveTimeout = 500;
+				Assert.Throws<Garvalia.Net.NetException>(() => client.Receive());
 			}
 		}
 
