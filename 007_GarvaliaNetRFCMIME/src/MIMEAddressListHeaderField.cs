@@ -119,11 +119,14 @@ namespace Garvalia.Net.RFC.MIME
 			addrlist.MaxLineLength = MaxLineLength - (NameSource.Length + 2);
 			addrlist.AddressListSource = source;
 			// A body that does not parse as an address list is kept as an unstructured body
-			// instead of raising an error.
+			// instead of raising an error, and replaces any list parsed before.
 			if (addrlist.IsInitialized())
 				_AddressList = addrlist;
 			else
+			{
+				_AddressList = null;
 				base.FromBodySource(source);
+			}
 		}
 
 		/// <summary>

@@ -30,11 +30,14 @@ namespace Garvalia.Net.RFC.MIME
 		/// <returns>MIME コンテキストインスタンス。</returns>
 		public static MIMEContext GetContext()
 		{
-			// Created lazily with no lock, so two threads calling at the same moment could each
-			// create an instance.
-			if (_Me == null)
-				_Me = new MIMEContext();
-			return _Me;
+			// Created lazily under a lock, so two threads calling at the same moment get the same
+			// instance.
+			lock (typeof(MIMEContext))
+			{
+				if (_Me == null)
+					_Me = new MIMEContext();
+				return _Me;
+			}
 		}
 
 		/// <summary>
@@ -138,14 +141,20 @@ namespace Garvalia.Net.RFC.MIME
 			public string Create(object seed)
 			{
 				DateTime dt = DateTime.Now;
-				Random r = new Random();
-				// The seed is ignored; the date is combined with two random values in hex, giving,
-				// for example, "__NEXTPART_20240105_1A2B3C4D_5E6F7A8B".
-				return string.Format(
-					"__NEXTPART_{0:0000}{1:00}{2:00}_{3:X2}_{4:X2}",
-					dt.Year, dt.Month, dt.Day, r.Next(), r.Next()
-				);
+				// One generator serves every call, so boundaries made in the same clock tick differ.
+				Random r = _Random;
+				lock (r)
+				{
+					// The seed is ignored; the date is combined with two random values in hex, giving,
+					// for example, "__NEXTPART_20240105_1A2B3C4D_5E6F7A8B".
+					return string.Format(
+						"__NEXTPART_{0:0000}{1:00}{2:00}_{3:X2}_{4:X2}",
+						dt.Year, dt.Month, dt.Day, r.Next(), r.Next()
+					);
+				}
 			}
+
+			private static readonly Random _Random = new Random();
 		}
 
 		#endregion

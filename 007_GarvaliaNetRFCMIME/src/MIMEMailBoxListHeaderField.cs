@@ -103,11 +103,14 @@ namespace Garvalia.Net.RFC.MIME
 			mailbox.MaxLineLength = MaxLineLength - (NameSource.Length + 2);
 			mailbox.MailBoxListSource = source;
 			// A body that does not parse as a mailbox list is kept as a plain body instead of
-			// raising an error.
+			// raising an error, and replaces any list parsed before.
 			if (mailbox.IsInitialized())
 				_MailBoxList = mailbox;
 			else
+			{
+				_MailBoxList = null;
 				base.FromBodySource(source);
+			}
 		}
 
 		/// <summary>

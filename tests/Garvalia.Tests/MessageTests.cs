@@ -166,8 +166,11 @@ namespace Garvalia.Tests
 			mail.EraceHeaderField("References");
 			mail.Date = "soon";
 			Assert.Equal(DateTime.MinValue, mail.GetDate());
+			mail.Cc = "c@example.test";
+			((MIMEAddressListHeaderField)mail.GetCustomHeaderField("Cc")).Body = "";
 			string source = Encoding.ASCII.GetString(mail.MessageSource);
 			Assert.Contains("To: <p@q.com>,\r\n <r@s.com>\r\n", source);
+			Assert.DoesNotContain("c@example.test", source);
 			Assert.Contains("X-Mailer: tool 2.0\r\n", source);
 			Assert.Contains("X-Extra: yes\r\n", source);
 			Assert.DoesNotContain("References", source);
@@ -373,7 +376,7 @@ namespace Garvalia.Tests
 			Assert.Throws<MIMEException>(() => message.ContentType = "");
 			MIMEMessage mixed = new MIMEMessage(Encoding.ASCII);
 			Assert.Throws<MIMEException>(() => mixed.MessageSource = Encoding.ASCII.GetBytes(
-				"Content-Type: multipart/mixed; boundary=" + new string('b', 67) + "\r\n\r\n--x--\r\n"));
+				"Content-Type: multipart/mixed; boundary=" + new string('b', 71) + "\r\n\r\n--x--\r\n"));
 		}
 	}
 }

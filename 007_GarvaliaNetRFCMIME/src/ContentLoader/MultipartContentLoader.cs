@@ -149,8 +149,8 @@ namespace Garvalia.Net.RFC.MIME.ContentLoader {
         throw new MIMEException(StringProvider.GetString("5140110003"));
       }
       // The length tested includes the leading CR LF and "--", so the raw boundary parameter may
-      // be at most 66 characters.
-      if (boundary.Length > 70) {
+      // be at most 70 characters (RFC 2046 5.1.1).
+      if (boundary.Length > 74) {
         throw new MIMEException(StringProvider.GetString("5140110003"), "2046");
       }
       if (boundary != null) {
