@@ -509,7 +509,8 @@ namespace Garvalia.Net.Mail
 		{
 			// After the headers are parsed by the base, the whole source is also loaded into a
 			// single content part, so the body can be read through MIMEMessages. Headers therefore
-			// appear in both this message and that part.
+			// appear in both this message and that part, which replaces the parts held before.
+			this.MIMEMessages.Clear();
 			base.FromMessageSource(source);
 			MIMEContentMessage msg = new MIMEContentMessage(Encoding);
 			msg.MessageSource = source;

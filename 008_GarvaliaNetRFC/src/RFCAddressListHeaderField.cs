@@ -68,6 +68,7 @@ namespace Garvalia.Net.RFC
 			if(addressList.IsInitialized()) {
 				_AddressList = addressList;
 			}else {
+				_AddressList = null;
 				base.FromBodySource(source);
 			}
 		}

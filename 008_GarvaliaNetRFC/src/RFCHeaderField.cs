@@ -65,7 +65,7 @@ namespace Garvalia.Net.RFC
 		    {
 		        // A null name would throw here. The check ignores case, so "Subject" and "SUBJECT"
 		        // both match.
-		        string nl   = Name.ToLower();
+		        string nl   = Name.ToLowerInvariant();
 
 		        return    nl.Equals("subject")
 				       || nl.Equals("comments");
@@ -77,7 +77,7 @@ namespace Garvalia.Net.RFC
 		{
 		    get
 		    {
-		        string nl   = Name.ToLower();
+		        string nl   = Name.ToLowerInvariant();
 
 		        return    nl.Equals("date")
 				       || nl.Equals("recent-date");
@@ -89,7 +89,7 @@ namespace Garvalia.Net.RFC
 		{
 		    get
 		    {
-		        string nl   = Name.ToLower();
+		        string nl   = Name.ToLowerInvariant();
 
 		        return    nl.Equals("to")
 				       || nl.Equals("cc")
@@ -106,7 +106,7 @@ namespace Garvalia.Net.RFC
 		{
 		    get
 		    {
-		        string nl   = Name.ToLower();
+		        string nl   = Name.ToLowerInvariant();
 
 		        return    nl.Equals("from")
 				       || nl.Equals("sender")
@@ -120,7 +120,7 @@ namespace Garvalia.Net.RFC
 		{
 		    get
 		    {
-		        string nl   = Name.ToLower();
+		        string nl   = Name.ToLowerInvariant();
 
 		        return    nl.Equals("message-id");
 		    }
@@ -131,7 +131,7 @@ namespace Garvalia.Net.RFC
 		{
 		    get
 		    {
-		        string nl   = Name.ToLower();
+		        string nl   = Name.ToLowerInvariant();
 
 		        return    nl.Equals("references")
 				       || nl.Equals("in-reply-to");

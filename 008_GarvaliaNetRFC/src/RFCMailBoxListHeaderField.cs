@@ -33,8 +33,10 @@ namespace Garvalia.Net.RFC {
 			// MailBoxList stays null.
 			if (obj.IsInitialized())
 				_MailBoxList = obj;
-			else
+			else {
+				_MailBoxList = null;
 				base.FromBodySource(source);
+			}
 		} // FromBodySource
 
 		protected override byte[] ToBodySource() {

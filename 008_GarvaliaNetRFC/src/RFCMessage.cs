@@ -175,6 +175,8 @@ namespace Garvalia.Net.RFC
 		{
 			if (source==null) return;
 
+			// The parsed fields replace those the message held.
+			InnerHeader.Clear();
 			RFCHeaderField[] headers=RFCHeaderField.FromBytes(source,Encoding);
 
 			if (headers!=null)

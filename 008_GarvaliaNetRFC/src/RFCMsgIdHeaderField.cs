@@ -38,8 +38,10 @@ namespace Garvalia.Net.RFC {
 			// null.
 			if (msgId.IsInitialized())
 				_MessageId = msgId;
-			else
+			else {
+				_MessageId = null;
 				base.FromBodySource(source);
+			}
 		} // FromBodySource
 
 		public RFCMsgId MessageId {

@@ -29,8 +29,10 @@ namespace Garvalia.Net.RFC {
 			obj.MsgIdListSource = source;
 			if (obj.IsInitialized())
 				_MsgIdList = obj;
-			else
+			else {
+				_MsgIdList = null;
 				base.FromBodySource(source);
+			}
 		} // FromBodySource
 
 		protected override byte[] ToBodySource() {

@@ -32,10 +32,11 @@ namespace Garvalia.Net.RFC
 		}
 
 		/// <summary>
-		/// Only the states are stored here; base.GetObjectData is not called by this override.
+		/// The states are stored after what the base class stores.
 		/// </summary>
 		public override void GetObjectData(SerializationInfo info, StreamingContext context)
 		{
+			base.GetObjectData(info, context);
 			info.AddValue("States",_States,typeof(ArrayList));
 		}
 		#endregion

@@ -263,8 +263,8 @@ namespace Garvalia.Net.RFC
 				using (ByteBuffer paramBuffer=new ByteBuffer(item.ParameterSource))
 				{
 					// If "; " plus the parameter would pass 76 bytes, a folding white space is
-					// inserted before it and the count restarts. The count then does not include
-					// the parameter just written.
+					// inserted before it and the count restarts; the parameter written is then
+					// counted.
 					if (writedLength+paramBuffer.Length>76)
 					{
 						if (!paramBuffer.StartsWith(new byte[]{
@@ -275,6 +275,7 @@ namespace Garvalia.Net.RFC
 							writedLength=0;
 						}
 					}
+					writedLength+=paramBuffer.Length;
 					sourceBuffer.Write(paramBuffer.ReadAll());
 				}
 			}

@@ -297,10 +297,8 @@ namespace Garvalia.Net.RFC
 									}
 									else if(groupNest == 1)
 									{
-										// The third test is true for every byte up to 94, so this
-										// branch accepts all bytes up to 94 and rejects those
-										// above.
-										if(RFCAscii.IsNoWsCtl(chValue) || (33 <= chValue && chValue <= 90) || (chValue <= 94 && chValue <= 126))
+										// dtext (RFC 2822 3.4.1): NO-WS-CTL, 33 to 90 and 94 to 126.
+										if(RFCAscii.IsNoWsCtl(chValue) || (33 <= chValue && chValue <= 90) || (94 <= chValue && chValue <= 126))
 										{
 										}
 										else

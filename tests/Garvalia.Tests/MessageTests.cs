@@ -192,6 +192,7 @@ namespace Garvalia.Tests
 			mail.MessageSource = Encoding.ASCII.GetBytes(
 				"From: \"Lee, Kim\" <kim@example.net>\r\n" +
 				"To: \"Lee, Kim\" <kim@example.net>,\r\n\tops@example.net\r\n" +
+				"Cc: \"Ops: night\" <ops@example.net>\r\n" +
 				"Subject: Minutes of the budget\r\n meeting in March\r\n" +
 				"Date: Tue, 3 Mar 2026\r\n 10:20:30 +0900\r\n" +
 				"Content-Type: text/plain; charset=us-ascii\r\n" +
@@ -204,10 +205,34 @@ namespace Garvalia.Tests
 			Assert.Equal(2, to.Count);
 			Assert.Equal("kim@example.net", to[0].MailBox.AddrSpec.Body);
 			Assert.Equal("ops@example.net", to[1].MailBox.AddrSpec.Body);
+			Assert.Equal("ops@example.net", ((MIMEAddressListHeaderField)mail.GetCustomHeaderField("Cc")).AddressList[0].MailBox.AddrSpec.Body);
 			Assert.Equal("報_v2.pdf", mail.MIMEMessages[0].GetHeaderFieldParameterBody("Content-Disposition", "filename"));
 			Assert.Equal("Minutes of the budget meeting in March", mail.Subject);
 			Assert.Equal(new DateTime(2026, 3, 3, 1, 20, 30, DateTimeKind.Utc), mail.GetDate().ToUniversalTime());
 			Assert.StartsWith("see file_name.txt and a=b", mail.Body);
+		}
+
+		[Fact]
+		public void NewSourcesReplaceWhatWasParsedBefore()
+		{
+			MailMessage mail = new MailMessage(Encoding.ASCII);
+			mail.MessageSource = Encoding.ASCII.GetBytes("Subject: first\r\nTo: a@b.test\r\n\r\nbody\r\n");
+			mail.HeaderSource = Encoding.ASCII.GetBytes("Subject: second\r\n");
+			Assert.Equal("Subject: second\r\n", Encoding.ASCII.GetString(mail.HeaderSource));
+			mail.MessageSource = Encoding.ASCII.GetBytes("Subject: third\r\n\r\nnew body\r\n");
+			Assert.Single(mail.MIMEMessages);
+
+			RFCMailBoxList boxes = new RFCMailBoxList(Encoding.ASCII);
+			boxes.MailBoxListSource = Encoding.ASCII.GetBytes("a@b.test");
+			boxes.MailBoxListSource = Encoding.ASCII.GetBytes("c@d.test");
+			Assert.Single(boxes);
+
+			RFCAddressListHeaderField to = new RFCAddressListHeaderField(new RFCHeaderField("To", "a@b.test", Encoding.ASCII));
+			to.Body = "";
+			Assert.Null(to.AddressList);
+			RFCMsgIdListHeaderField references = new RFCMsgIdListHeaderField(new RFCHeaderField("References", "<r1@b.test>", Encoding.ASCII));
+			references.Body = "";
+			Assert.Null(references.MsgIdList);
 		}
 
 		[Fact]
@@ -322,6 +347,29 @@ namespace Garvalia.Tests
 				Assert.Equal("Mon, 2 Jan 2006 15:04:05 -0700", back.Date);
 				Assert.StartsWith("café au lait", back.Body);
 				Assert.Equal(new byte[] { 0, 1, 2, 255 }, ((MIMEContentMessage)back.MIMEMessages[0].MIMEMessages[1]).BinaryBody);
+			}
+			using (MemoryStream stream = new MemoryStream())
+			{
+				StateClient client = new StateClient();
+				client.Host = "mail.example.test";
+				client.AddState(new Garvalia.State("mode", "a"));
+				formatter.Serialize(stream, client);
+				stream.Position = 0;
+				StateClient back = (StateClient)formatter.Deserialize(stream);
+				Assert.Equal("mail.example.test", back.Host);
+				Assert.Single(back.GetStates());
+			}
+		}
+
+		[Serializable]
+		class StateClient : RFCStateableClient
+		{
+			public StateClient()
+			{
+			}
+
+			protected StateClient(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
+			{
 			}
 		}
 

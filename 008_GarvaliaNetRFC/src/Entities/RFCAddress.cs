@@ -137,15 +137,17 @@ namespace Garvalia.Net.RFC.Entities
 							RFCGroup group  = CreateGroup();
 							group.GroupSource = source;
 							this.Group = group;
+							this.MailBox = null;
+							return;
 						}
-						// A colon with no following semicolon returns without setting either
-						// member, so the address stays empty.
-						return;
+						// A colon with no following semicolon sits in a quoted name or a domain
+						// literal, so the text is read as a mailbox.
 					}
 					// MailBox이다.
 					RFCMailBox mailBox = CreateMailBox();
 					mailBox.MailBoxSource = source;
 					this.MailBox          = mailBox;
+					this.Group = null;
 				}
 			}
 		}

@@ -107,10 +107,11 @@ namespace Garvalia.Net.RFC.Entities
 		}
 
 		/// <summary>
-		/// Parsed items are appended to what is already in the list; nothing is cleared first.
+		/// Parsed items replace what was in the list before.
 		/// </summary>
 		protected override void FromBodySource( byte[] source )
 		{
+			List.Clear();
 			if( source != null && source.Length > 0 )
 			{
 				using( ByteBuffer buffer = new RFCByteBuffer( source ) )

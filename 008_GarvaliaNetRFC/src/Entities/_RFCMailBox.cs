@@ -201,12 +201,14 @@ namespace Garvalia.Net.RFC.Entities
                     }
                     else
                     {
+                        _AddrSpec       = null;
                         NameSource      = source;
                     }
                 }
             }
             catch
             {
+                _AddrSpec   = null;
                 NameSource	= source;
             }
         }
@@ -330,10 +332,11 @@ namespace Garvalia.Net.RFC.Entities
 
         /// <summary>
         /// Each comma-separated piece has its leading whitespace trimmed before it is parsed as a
-        /// mailbox. Empty pieces are still added.
+        /// mailbox. Empty pieces are still added. The parsed mailboxes replace those held before.
         /// </summary>
         protected override void FromBodySource( byte[] source )
         {
+            List.Clear();
             if( source != null && source.Length > 0 )
             {
                 ByteArrayCollection ByteArrays;

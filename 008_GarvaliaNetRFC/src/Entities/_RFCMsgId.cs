@@ -114,6 +114,10 @@ namespace Garvalia.Net.RFC.Entities
                                     throw new RFCException(StringProvider.GetString("5040500006"));
                                 }
                             }
+                            else
+                            {
+                                throw new RFCException(StringProvider.GetString("5040500006"));
+                            }
                         }
                         else
                         {
@@ -124,6 +128,7 @@ namespace Garvalia.Net.RFC.Entities
             }
             catch
             {
+                _AddrSpec   = null;
                 _msgid  = source;
             }
         }
