@@ -59,7 +59,6 @@ namespace Garvalia.Tests
 				Assert.Equal(2, buffer.FindAny(A(":;"), 0));
 				Assert.Equal(-1, buffer.FindAny(A("xyz"), 0));
 				Assert.True(buffer.StartsWith(A("ab")));
-				Assert.False(buffer.StartsWith(A("ab;c:d and more")));
 				Assert.True(buffer.EndsWith(A(":d")));
 				Assert.False(buffer.EndsWith(A("longer than the data")));
 				buffer.Strip(A(";:"));

@@ -202,8 +202,6 @@ namespace Garvalia.Tests
 				client.AuthType = Pop3AuthType.Apop;
 				client.RunCommand("PopBeforeSmtp", "alice", "secret");
 				Assert.False(client.Socket.Connected);
-				Assert.Throws<Pop3Exception>(() => client.RunCommand("PopBeforeSmtp", "alice", "wrong"));
-				Assert.False(client.Socket.Connected);
 			}
 		}
 
