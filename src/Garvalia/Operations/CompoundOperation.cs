@@ -83,13 +83,13 @@ namespace Garvalia.Operations {
 
 				#region IStateable burden over/in
 
-				IStateable isr = o as IStateable;
+				IStateable stateable = o as IStateable;
 
-				if (isr != null) {
-					IState[] ists = this.GetStates();
-					if (ists != null) {
-						foreach (IState dis in ists) {
-							isr.AddState(dis);
+				if (stateable != null) {
+					IState[] states = this.GetStates();
+					if (states != null) {
+						foreach (IState state in states) {
+							stateable.AddState(state);
 						}
 					}
 				}
@@ -103,11 +103,11 @@ namespace Garvalia.Operations {
 
 				#region IStateable burden out/over
 
-				if (isr != null) {
-					IState[] ssrs = isr.GetStates();
-					if (ssrs != null) {
-						foreach (IState sis in ssrs) {
-							this.AddState(sis);
+				if (stateable != null) {
+					IState[] results = stateable.GetStates();
+					if (results != null) {
+						foreach (IState state in results) {
+							this.AddState(state);
 						}
 					}
 				}

@@ -225,9 +225,9 @@ namespace Garvalia.Operations {
 		/// <param name="parameters"></param>
 		public void AsyncRunCommand(string command, AsyncOperationCallback callback, params object[] parameters) {
 			AsyncOperationState state = new AsyncOperationState(REAL_TARGET, command, parameters);
-			ThreadStart asynthesia = delegate() { AsyncRunCommandCore(state, callback); };
-			Thread transaction = new Thread(asynthesia);
-			transaction.Start();
+			ThreadStart worker = delegate() { AsyncRunCommandCore(state, callback); };
+			Thread thread = new Thread(worker);
+			thread.Start();
 		}
 
 		/// <summary>

@@ -55,12 +55,12 @@ namespace Garvalia.Security
                 this._EncMan = new EncryptManager(this);
             }
 
-            object arb = base.GetData(name);
-            if (arb is string)
+            object data = base.GetData(name);
+            if (data is string)
             {
-                return (ENC.GetString(Decode(ENC.GetBytes((string)arb))));
+                return (ENC.GetString(Decode(ENC.GetBytes((string)data))));
             }
-            return arb;
+            return data;
         }
 
         /// <summary>

@@ -112,16 +112,16 @@ namespace Garvalia.Transform
             {
                 for (int i = 0; i < value.Length; i++)
                 {
-                    byte line = value[i];
-                    if (line == this._EncChar || this.MustEncode(line))
+                    byte b = value[i];
+                    if (b == this._EncChar || this.MustEncode(b))
                     {
-                        char[] hex = string.Format("{0:X2}", line).ToCharArray();
+                        char[] hex = string.Format("{0:X2}", b).ToCharArray();
                         buffer.Write(
                             new byte[] { this._EncChar, (byte)hex[0], (byte)hex[1] });
                     }
                     else
                     {
-                        buffer.Write(line);
+                        buffer.Write(b);
                     }
                 }
                 return buffer.ReadAll();
@@ -143,8 +143,8 @@ namespace Garvalia.Transform
             {
                 for (int i = 0; i < value.Length; i++)
                 {
-                    byte line = value[i];
-                    if (line == this._EncChar)
+                    byte b = value[i];
+                    if (b == this._EncChar)
                     {
                         // A soft line break, or an escape with no two bytes left after it.
                         if ((value.Length <= i + 2) || (
@@ -155,40 +155,40 @@ namespace Garvalia.Transform
                         }
                         else
                         {
-                            byte num1 =
+                            byte highDigit =
                                 value[++i];
-                            string string1 =
-                                System.Text.Encoding.ASCII.GetString(new byte[] { num1 });
-                            byte byte1 =
-                                System.Convert.ToByte(string1, 16);
+                            string highText =
+                                System.Text.Encoding.ASCII.GetString(new byte[] { highDigit });
+                            byte high =
+                                System.Convert.ToByte(highText, 16);
 
-                            byte num2 =
+                            byte lowDigit =
                                 value[++i];
-                            string string2 =
-                                System.Text.Encoding.ASCII.GetString(new byte[] { num2 });
-                            byte byte2 =
-                                System.Convert.ToByte(string2, 16);
+                            string lowText =
+                                System.Text.Encoding.ASCII.GetString(new byte[] { lowDigit });
+                            byte low =
+                                System.Convert.ToByte(lowText, 16);
 
-                            if (byte1 != 0)
+                            if (high != 0)
                             {
                                 buffer.Write(
-                                    (byte)((byte1 = (byte)(byte1 << 4)) + byte2));
+                                    (byte)((high << 4) + low));
                             }
                             else
                             {
-                                buffer.Write(byte2);
+                                buffer.Write(low);
                             }
                         }
                     }
                     else
                     {
-                        if (this._SafeMode && line == Ascii.UnderScore)
+                        if (this._SafeMode && b == Ascii.UnderScore)
                         {
                             buffer.Write(Ascii.SP);
                         }
                         else
                         {
-                            buffer.Write(line);
+                            buffer.Write(b);
                         }
                     }
                 }
@@ -204,9 +204,9 @@ namespace Garvalia.Transform
         public int ComputeEncodedBytes(byte[] value)
         {
             int count = 0;
-            foreach (byte line in value)
+            foreach (byte b in value)
             {
-                if (MustEncode(line))
+                if (MustEncode(b))
                 {
                     count += 3;
                 }
