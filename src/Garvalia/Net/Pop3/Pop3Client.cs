@@ -245,7 +245,7 @@ namespace Garvalia.Net.Pop3
 		/// </summary>
 		public void ReceiveAllMessages(bool deleteAfterReceive)
 		{
-			bool b = _DeleteAfterReceive;
+			bool previous = _DeleteAfterReceive;
 			this.DeleteAfterReceive = deleteAfterReceive;
 			try
 			{
@@ -253,7 +253,7 @@ namespace Garvalia.Net.Pop3
 			}
 			finally
 			{
-				_DeleteAfterReceive = b;
+				_DeleteAfterReceive = previous;
 			}
 		}
 
@@ -306,11 +306,11 @@ namespace Garvalia.Net.Pop3
 					string lowerCommand = ((Pop3Request)RequestMessage).Command.ToLower();
 					if (lowerCommand.StartsWith("list") || lowerCommand.StartsWith("uidl"))
 					{
-						string[] arr = lowerCommand.Split(' ');
+						string[] words = lowerCommand.Split(' ');
 						// LIST or UIDL with an argument such as "list 3" gets a single-line reply,
 						// so one CRLF ends it; the Scan flag tells FromMessageSource to parse it
 						// as a status line.
-						if (arr.Length >= 2 && arr[1].Length > 0)
+						if (words.Length >= 2 && words[1].Length > 0)
 						{
 							if (buf.EndsWith(new byte[]{Ascii.CR, Ascii.LF}))
 							{

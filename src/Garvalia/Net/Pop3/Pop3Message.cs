@@ -109,8 +109,7 @@ namespace Garvalia.Net.Pop3
 		{
 			byte[] negative = Encoding.ASCII.GetBytes("-ERR");
 			byte[] endSign = new byte[]{Ascii.CR, Ascii.LF, Ascii.Period, Ascii.CR, Ascii.LF};
-			Pop3Request request;
-			request = LastRequest as Pop3Request;
+			Pop3Request request = LastRequest as Pop3Request;
 			if(request != null)
 			{
 				using(ByteBuffer buf = new RFCByteBuffer(source))
@@ -157,7 +156,7 @@ namespace Garvalia.Net.Pop3
 					}
 					else if(lowerCommand.StartsWith("list") || lowerCommand.StartsWith("uidl"))
 					{
-						if(true.Equals(((Pop3Request)LastRequest).GetProperty("Scan")))
+						if(true.Equals(request.GetProperty("Scan")))
 						{
 							_Status = buf.ReadLine();
 							return;
@@ -168,28 +167,28 @@ namespace Garvalia.Net.Pop3
 							// ".\r\n".
 							_Status = buf.Read(buf.RemainBytes - (endSign.Length - 2));
 						}
-						System.Collections.IList arr = new System.Collections.ArrayList();
+						System.Collections.IList entries = new System.Collections.ArrayList();
 						using (ByteBuffer tmpBuf = new ByteBuffer(_Status))
 						{
-							bool status = true;
+							bool first = true;
 							byte[] line = null;
 							while((line = tmpBuf.ReadLine()) != null)
 							{
 								// The first line is the +OK status and is skipped; each later line
 								// is one listing entry.
-								if(status == false)
-									arr.Add(base.Encoding.GetString(line));
-								status = false;
+								if(first == false)
+									entries.Add(base.Encoding.GetString(line));
+								first = false;
 							}
 						}
 						// An empty listing sets no property, so List or Uidl then returns whatever
 						// GetProperty gives for an unset key.
-						if(arr.Count > 0)
+						if(entries.Count > 0)
 						{
 							if(lowerCommand.StartsWith("list"))
-								base.SetProperty("List", arr);
+								base.SetProperty("List", entries);
 							else if (lowerCommand.StartsWith("uidl"))
-								base.SetProperty("Uidl", arr);
+								base.SetProperty("Uidl", entries);
 						}
 					}
 					else
