@@ -45,10 +45,10 @@ namespace Garvalia.Net.Smtp.SmtpOperations
 
 			MailContext mailContext = MailContext.GetContext();
 
-			IList fromAdress = null;
-			IList toAdress = null;
-			IList ccAdress = null;
-			IList bccAdress = null;
+			IList fromAddresses = null;
+			IList toAddresses = null;
+			IList ccAddresses = null;
+			IList bccAddresses = null;
 
 			client.RunCommand("BeforeSend");
 
@@ -75,10 +75,10 @@ namespace Garvalia.Net.Smtp.SmtpOperations
 						break;
 					}
 					count++;
-					fromAdress = (IList)target.GetProperty("_From");
-					if (fromAdress == null)
+					fromAddresses = (IList)target.GetProperty("_From");
+					if (fromAddresses == null)
 					{
-						fromAdress = new ArrayList();
+						fromAddresses = new ArrayList();
 						MIMEMailBoxListHeaderField fromHeader
 							= target.GetCustomHeaderField("From")
 							as MIMEMailBoxListHeaderField;
@@ -86,7 +86,7 @@ namespace Garvalia.Net.Smtp.SmtpOperations
 						{
 							foreach (RFCMailBox mailBox in fromHeader.MailBoxList)
 							{
-								fromAdress.Add(mailBox.AddrSpec.ToAngleAddr());
+								fromAddresses.Add(mailBox.AddrSpec.ToAngleAddr());
 							}
 						}
 						else
@@ -95,10 +95,10 @@ namespace Garvalia.Net.Smtp.SmtpOperations
 						}
 					}
 
-					toAdress = (IList)target.GetProperty("_To");
-					if (toAdress == null)
+					toAddresses = (IList)target.GetProperty("_To");
+					if (toAddresses == null)
 					{
-						toAdress = new ArrayList();
+						toAddresses = new ArrayList();
 						MIMEAddressListHeaderField toHeader
 							= target.GetCustomHeaderField("To")
 							as MIMEAddressListHeaderField;
@@ -110,12 +110,12 @@ namespace Garvalia.Net.Smtp.SmtpOperations
 								{
 									foreach (RFCMailBox mailBox in rfcAddress.Group)
 									{
-										toAdress.Add(mailBox.AddrSpec.ToAngleAddr());
+										toAddresses.Add(mailBox.AddrSpec.ToAngleAddr());
 									}
 								}
 								if (rfcAddress.MailBox != null)
 								{
-									toAdress.Add(rfcAddress.MailBox.AddrSpec.ToAngleAddr());
+									toAddresses.Add(rfcAddress.MailBox.AddrSpec.ToAngleAddr());
 								}
 							}
 						}
@@ -125,10 +125,10 @@ namespace Garvalia.Net.Smtp.SmtpOperations
 						}
 					}
 
-					ccAdress = (IList)target.GetProperty("_Cc");
-					if (ccAdress == null)
+					ccAddresses = (IList)target.GetProperty("_Cc");
+					if (ccAddresses == null)
 					{
-						ccAdress = new ArrayList();
+						ccAddresses = new ArrayList();
 						MIMEAddressListHeaderField ccHeader
 							= target.GetCustomHeaderField("Cc")
 							as MIMEAddressListHeaderField;
@@ -140,21 +140,21 @@ namespace Garvalia.Net.Smtp.SmtpOperations
 								{
 									foreach (RFCMailBox mailBox in rfcAddress.Group)
 									{
-										ccAdress.Add(mailBox.AddrSpec.ToAngleAddr());
+										ccAddresses.Add(mailBox.AddrSpec.ToAngleAddr());
 									}
 								}
 								if (rfcAddress.MailBox != null)
 								{
-									ccAdress.Add(rfcAddress.MailBox.AddrSpec.ToAngleAddr());
+									ccAddresses.Add(rfcAddress.MailBox.AddrSpec.ToAngleAddr());
 								}
 							}
 						}
 					}
 
-					bccAdress = (IList)target.GetProperty("_Bcc");
-					if (bccAdress == null)
+					bccAddresses = (IList)target.GetProperty("_Bcc");
+					if (bccAddresses == null)
 					{
-						bccAdress = new ArrayList();
+						bccAddresses = new ArrayList();
 						MIMEAddressListHeaderField bccHeader
 							= target.GetCustomHeaderField("Bcc")
 							as MIMEAddressListHeaderField;
@@ -166,12 +166,12 @@ namespace Garvalia.Net.Smtp.SmtpOperations
 								{
 									foreach (RFCMailBox mailBox in rfcAddress.Group)
 									{
-										bccAdress.Add(mailBox.AddrSpec.ToAngleAddr());
+										bccAddresses.Add(mailBox.AddrSpec.ToAngleAddr());
 									}
 								}
 								if (rfcAddress.MailBox != null)
 								{
-									bccAdress.Add(rfcAddress.MailBox.AddrSpec.ToAngleAddr());
+									bccAddresses.Add(rfcAddress.MailBox.AddrSpec.ToAngleAddr());
 								}
 							}
 						}
@@ -185,7 +185,7 @@ namespace Garvalia.Net.Smtp.SmtpOperations
 					}
 
 					//FROM
-					foreach (string from in fromAdress)
+					foreach (string from in fromAddresses)
 					{
 						msg = (IResponseMessage)client.RunCommand("SmtpMailFromCommand", from);
 						PrintResponse(msg);
@@ -193,23 +193,23 @@ namespace Garvalia.Net.Smtp.SmtpOperations
 					}
 
 					//RCPT TO
-					foreach (string from in toAdress)
+					foreach (string address in toAddresses)
 					{
-						msg = (IResponseMessage)client.RunCommand("SmtpRcptToCommand", from);
+						msg = (IResponseMessage)client.RunCommand("SmtpRcptToCommand", address);
 						PrintResponse(msg);
 					}
 
 					//RCPT CC
-					foreach (string from in ccAdress)
+					foreach (string address in ccAddresses)
 					{
-						msg = (IResponseMessage)client.RunCommand("SmtpRcptCcCommand", from);
+						msg = (IResponseMessage)client.RunCommand("SmtpRcptCcCommand", address);
 						PrintResponse(msg);
 					}
 
 					//RCPT BCC
-					foreach (string from in bccAdress)
+					foreach (string address in bccAddresses)
 					{
-						msg = (IResponseMessage)client.RunCommand("SmtpRcptBccCommand", from);
+						msg = (IResponseMessage)client.RunCommand("SmtpRcptBccCommand", address);
 						PrintResponse(msg);
 					}
 					msg = (IResponseMessage)client.RunCommand("SmtpDataCommand", target.MessageSource);

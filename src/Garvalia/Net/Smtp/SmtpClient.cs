@@ -208,17 +208,17 @@ namespace Garvalia.Net.Smtp
             {
                 // Only the last line read is kept, since the last line alone shows whether the
                 // reply has ended.
-                byte[] rcheck = null;
-                byte[] check = null;
-                while ((rcheck = recvBytes.ReadLine()) != null)
+                byte[] line = null;
+                byte[] lastLine = null;
+                while ((line = recvBytes.ReadLine()) != null)
                 {
-                    check = rcheck;
+                    lastLine = line;
                 }
                 // An SMTP reply is complete when its last line has a space right after the
                 // three-digit code (a dash there marks a continuation line) and the buffer ends in
                 // CRLF. For "250-SIZE\r\n250 OK\r\n" the last line is "250 OK", so the reply is
                 // complete. A line too short to hold the code yet is not.
-                if (check.Length > 3 && check[3] == Ascii.SP && recvBytes.EndsWith(new byte[] { Ascii.CR, Ascii.LF }))
+                if (lastLine.Length > 3 && lastLine[3] == Ascii.SP && recvBytes.EndsWith(new byte[] { Ascii.CR, Ascii.LF }))
                 {
                     return true;
                 }
@@ -344,8 +344,7 @@ namespace Garvalia.Net.Smtp
             }
             else
             {
-                byte[] source = new byte[0];
-                return source;
+                return new byte[0];
             }
         }
 
