@@ -13,18 +13,18 @@ namespace Garvalia.Net.RFC.MIME.MediaType
 		static MediaType()
 		{
 			_MediaTypes = null;
-			System.Reflection.Assembly a = null;
-			System.IO.Stream s = null;
+			System.Reflection.Assembly assembly = null;
+			System.IO.Stream stream = null;
 			try
 			{
-				a = System.Reflection.Assembly.GetAssembly(typeof(MediaType));
+				assembly = System.Reflection.Assembly.GetAssembly(typeof(MediaType));
 				// If the resource is absent, _MediaTypes stays null, so both lookups throw a
 				// NullReferenceException on their first use.
-				s = a.GetManifestResourceStream("Garvalia.Net.RFC.MIME.MediaType.Resources.mediatypes.xml");
-				if(s != null)
+				stream = assembly.GetManifestResourceStream("Garvalia.Net.RFC.MIME.MediaType.Resources.mediatypes.xml");
+				if(stream != null)
 				{
 					_MediaTypes = new ArrayList();
-					XmlTextReader reader = new XmlTextReader(s);
+					XmlTextReader reader = new XmlTextReader(stream);
 					// Resolvers are nulled on the reader and document so the embedded list cannot
 					// pull in external DTDs or entities.
 					reader.XmlResolver = null;
@@ -53,10 +53,10 @@ namespace Garvalia.Net.RFC.MIME.MediaType
 			}
 			finally
 			{
-				if(s != null)
+				if(stream != null)
 				{
-					s.Close();
-					s = null;
+					stream.Close();
+					stream = null;
 				}
 			}
 		}
