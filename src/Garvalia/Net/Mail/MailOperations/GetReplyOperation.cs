@@ -60,20 +60,20 @@ namespace Garvalia.Net.Mail.MailOperations
 			// the source, so the reply keeps the whole thread chain.
 			if (id != null)
 			{
-				RFCMsgIdListHeaderField inrelplTo = (RFCMsgIdListHeaderField) replyMail.GetCustomHeaderField("in-reply-to");
-				if (inrelplTo != null)
+				RFCMsgIdListHeaderField inReplyTo = (RFCMsgIdListHeaderField) replyMail.GetCustomHeaderField("in-reply-to");
+				if (inReplyTo != null)
 				{
-					inrelplTo.MsgIdList.Add(new RFCMsgId(id));
+					inReplyTo.MsgIdList.Add(new RFCMsgId(id));
 				}
 				else
 				{
 					replyMail.InReplyTo = id;
 				}
 
-				RFCMsgIdListHeaderField refereneces = (RFCMsgIdListHeaderField) replyMail.GetCustomHeaderField("references");
-				if (refereneces != null)
+				RFCMsgIdListHeaderField references = (RFCMsgIdListHeaderField) replyMail.GetCustomHeaderField("references");
+				if (references != null)
 				{
-					refereneces.MsgIdList.Add(new RFCMsgId(id));
+					references.MsgIdList.Add(new RFCMsgId(id));
 				}
 				else
 				{

@@ -35,7 +35,7 @@ namespace Garvalia.Net.Mail.MailOperations
 			// without an error.
 			if ((mmsg.MIMEMessages.Count > 0))
 			{
-				MIMEMessage m1st = (MIMEMessage) mmsg.MIMEMessages[0];
+				MIMEMessage m1st = mmsg.MIMEMessages[0];
 				string ct = m1st.GetHeaderFieldBody("Content-Type").ToLower();
 				if (ct.Equals("multipart/mixed"))
 				{
@@ -47,7 +47,7 @@ namespace Garvalia.Net.Mail.MailOperations
 						/*整理*/
 						if ((m1st.MIMEMessages.Count == 1))
 						{
-							MIMEMessage m2nd = (MIMEMessage) m1st.MIMEMessages[0];
+							MIMEMessage m2nd = m1st.MIMEMessages[0];
 							string ct2 = m2nd.GetHeaderFieldBody("Content-Type").ToLower();
 							if ((ct2.StartsWith("text/")) || (ct2.Equals("multipart/alternative")))
 							{

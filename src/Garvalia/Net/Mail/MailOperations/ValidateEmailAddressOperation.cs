@@ -16,7 +16,7 @@ namespace Garvalia.Net.Mail.MailOperations
 		public override void Operate(IOperatable opr)
 		{
 			string addr = null;
-			bool thr = false, rslt = false;
+			bool throwOnError = false, valid = false;
 
 			object[] prms = GetParameters();
 
@@ -32,7 +32,7 @@ namespace Garvalia.Net.Mail.MailOperations
 				// A second parameter of any other type is ignored and the flag stays false.
 				if ((prms.Length >= 2) && (prms[1] is bool))
 				{
-					thr = (bool) prms[1];
+					throwOnError = (bool) prms[1];
 				}
 			}
 			else
@@ -51,18 +51,18 @@ namespace Garvalia.Net.Mail.MailOperations
 					spec = new RFCAddrSpec(addr);
 					// Parse errors give false unless the throw flag is true; then they become
 					// RFCException.
-					rslt = spec.IsInitialized();
+					valid = spec.IsInitialized();
 				}
 				catch
 				{
-					if (thr)
+					if (throwOnError)
 					{
 						throw new RFCException(StringProvider.GetString("5040500005"), "2822");
 					}
 				}
 			}
 
-			SetResult(rslt);
+			SetResult(valid);
 		}
 	}
 }

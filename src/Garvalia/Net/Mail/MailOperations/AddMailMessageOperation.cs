@@ -35,7 +35,7 @@ namespace Garvalia.Net.Mail.MailOperations {
 			MIMEMessage main = target.MIMEMessages[0];
 			// A part with no Content-Type is text/plain (RFC 2045 5.2).
 			string main_mt = (main.GetHeaderFieldBody("Content-Type") ?? "text/plain").ToLower();
-			string mty_mt = (message.GetHeaderFieldBody("Content-Type") ?? "text/plain").ToLower();
+			string message_mt = (message.GetHeaderFieldBody("Content-Type") ?? "text/plain").ToLower();
 
 			if(main_mt.Equals("multipart/mixed")) {
 				if(main.MIMEMessages.Count == 0) {
@@ -47,7 +47,7 @@ namespace Garvalia.Net.Mail.MailOperations {
 				MIMEMessage first = main.MIMEMessages[0];
 				string first_mt = (first.GetHeaderFieldBody("Content-Type") ?? "text/plain").ToLower();
 				if(first_mt.Equals("multipart/alternative")) {
-					if(mty_mt.Equals("text/plain")) {
+					if(message_mt.Equals("text/plain")) {
 						first.MIMEMessages.Insert(0, message);
 					} else {
 						first.MIMEMessages.Add(message);
@@ -58,7 +58,7 @@ namespace Garvalia.Net.Mail.MailOperations {
 					main.MIMEMessages.Remove(first);
 					MIMEMessage newParent = new MIMEMessage(target.Encoding);
 					newParent.SetHeaderFieldBody("Content-Type", "multipart/alternative", true);
-					if(mty_mt.Equals("text/plain")) {
+					if(message_mt.Equals("text/plain")) {
 						newParent.MIMEMessages.Add(message);
 						newParent.MIMEMessages.Add(first);
 					} else {
@@ -70,7 +70,7 @@ namespace Garvalia.Net.Mail.MailOperations {
 				return;
 			}
 			if(main_mt.Equals("multipart/alternative")) {
-				if(mty_mt.Equals("text/plain")) {
+				if(message_mt.Equals("text/plain")) {
 					main.MIMEMessages.Insert(0, message);
 				} else {
 					main.MIMEMessages.Add(message);
@@ -81,7 +81,7 @@ namespace Garvalia.Net.Mail.MailOperations {
 			target.MIMEMessages.Clear();
 			MIMEMessage parent = new MIMEMessage(target.Encoding);
 			parent.SetHeaderFieldBody("Content-Type", "multipart/alternative", true);
-			if(mty_mt.Equals("text/plain")) {
+			if(message_mt.Equals("text/plain")) {
 				parent.MIMEMessages.Add(message);
 				parent.MIMEMessages.Add(main);
 			} else {

@@ -40,14 +40,14 @@ namespace Garvalia.Net.Mail.MailOperations
 
 			if ((mmsg.MIMEMessages.Count > 0))
 			{
-				MIMEMessage m1st = (MIMEMessage) mmsg.MIMEMessages[0];
+				MIMEMessage m1st = mmsg.MIMEMessages[0];
 				string ct = m1st.GetHeaderFieldBody("Content-Type").ToLower();
 
 				if (ct.Equals("multipart/mixed"))
 				{
 					if ((m1st.MIMEMessages.Count > 0))
 					{
-						MIMEMessage m2nd = (MIMEMessage) m1st.MIMEMessages[0];
+						MIMEMessage m2nd = m1st.MIMEMessages[0];
 						string ct2 = m2nd.GetHeaderFieldBody("Content-Type").ToLower();
 						if (ct2.Equals("multipart/alternative"))
 				{
@@ -61,7 +61,7 @@ namespace Garvalia.Net.Mail.MailOperations
 						{
 							// When one alternative is left it takes the alternative's place at the
 							// front of the mixed part, ahead of the attachments.
-							MIMEMessage m3rd = (MIMEMessage) m2nd.MIMEMessages[0];
+							MIMEMessage m3rd = m2nd.MIMEMessages[0];
 							m1st.MIMEMessages.Remove(m2nd);
 							m1st.MIMEMessages.Insert(0, m3rd);
 						}
@@ -95,7 +95,7 @@ namespace Garvalia.Net.Mail.MailOperations
 						/*整理*/
 						if ((m1st.MIMEMessages.Count == 1))
 						{
-							MIMEMessage m2nd = (MIMEMessage) m1st.MIMEMessages[0];
+							MIMEMessage m2nd = m1st.MIMEMessages[0];
 							mmsg.MIMEMessages.Remove(m1st);
 							mmsg.MIMEMessages.Insert(0, m2nd);
 						}
