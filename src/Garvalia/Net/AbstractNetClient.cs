@@ -571,8 +571,7 @@ namespace Garvalia.Net
 
 		private static void ConnectCallback(IAsyncResult result)
 		{            
-			TransferContext context;
-            context = result.AsyncState as TransferContext;
+			TransferContext context = result.AsyncState as TransferContext;
             if (context != null)
 			{
 				try
@@ -610,12 +609,12 @@ namespace Garvalia.Net
 			{
 				try
 				{
-					int sendedBytes = context.Socket.EndSend(result);
-					context.TransferedBytes += sendedBytes;
+					int sentBytes = context.Socket.EndSend(result);
+					context.TransferedBytes += sentBytes;
                     // Only the bytes of this completed chunk are passed to the check. The check
                     // must compare TransferedBytes with the total length to decide completion, as
                     // OnCheckSendComplete does.
-                    if (context.CheckCompleteHandle(context.TransferData.Extract(0, sendedBytes), context))
+                    if (context.CheckCompleteHandle(context.TransferData.Extract(0, sentBytes), context))
 					{
 						// SendData is reset only after the check reports completion; on an error
 						// it keeps its contents until the next Send replaces it.
@@ -662,7 +661,7 @@ namespace Garvalia.Net
 			{
 				try
 				{
-					int receivededBytes = context.Socket.EndReceive(result);
+					int receivedBytes = context.Socket.EndReceive(result);
 					// TransferedBytes is still zero only on the first callback, so the delay is
 					// written once per Receive call.
 					if (context.TransferedBytes == 0)
@@ -672,15 +671,15 @@ namespace Garvalia.Net
 						int delay = (int)new TimeSpan(DateTime.Now.Ticks - context.Created.Ticks).TotalMilliseconds;
 						context.SetData("Delay", delay);
 					}
-					context.TransferedBytes += receivededBytes;
-					context.TransferData.Write(context.Buffer, 0, receivededBytes);
+					context.TransferedBytes += receivedBytes;
+					context.TransferData.Write(context.Buffer, 0, receivedBytes);
 					// The whole accumulated buffer, not just this chunk, goes to the completion
 					// check, so a custom callback can look for a terminator that spans two reads.
 					byte[] receiveData = context.TransferData.Extract(0, context.TransferData.Length);
 					// A zero-byte read means the peer closed the connection; receiving stops even
 					// if the check says more is expected, otherwise BeginReceive would be reissued
 					// on a closed stream.
-					if (context.CheckCompleteHandle(receiveData, context) || receivededBytes == 0)
+					if (context.CheckCompleteHandle(receiveData, context) || receivedBytes == 0)
 					{
 						context.AsyncWaitHandle(ClientAction.Receive, AsyncWaitMode.Set);
 					}
@@ -705,8 +704,7 @@ namespace Garvalia.Net
 
 		private static void AcceptCallback(IAsyncResult result) 
 		{
-			TransferContext context;
-			context = result.AsyncState as TransferContext;
+			TransferContext context = result.AsyncState as TransferContext;
 			if (context != null)
 			{
 				try
