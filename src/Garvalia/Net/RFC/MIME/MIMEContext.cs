@@ -142,14 +142,13 @@ namespace Garvalia.Net.RFC.MIME
 			{
 				DateTime dt = DateTime.Now;
 				// One generator serves every call, so boundaries made in the same clock tick differ.
-				Random r = _Random;
-				lock (r)
+				lock (_Random)
 				{
 					// The seed is ignored; the date is combined with two random values in hex, giving,
 					// for example, "__NEXTPART_20240105_1A2B3C4D_5E6F7A8B".
 					return string.Format(
 						"__NEXTPART_{0:0000}{1:00}{2:00}_{3:X2}_{4:X2}",
-						dt.Year, dt.Month, dt.Day, r.Next(), r.Next()
+						dt.Year, dt.Month, dt.Day, _Random.Next(), _Random.Next()
 					);
 				}
 			}

@@ -222,20 +222,20 @@ namespace Garvalia.Net.RFC.MIME.ContentLoader {
         string boundary = Boundary;
         if (boundary != null) {
           byte[] bound = Encoding.ASCII.GetBytes(boundary);
-          byte[] bmss = Encoding.ASCII.GetBytes(boundary + "--");
+          byte[] lastBound = Encoding.ASCII.GetBytes(boundary + "--");
           // Preamble line, ignored by MIME readers but shown by clients that cannot read
           // multipart.
           byte[] blob = Encoding.ASCII.GetBytes("This is a multipart message in MIME format.");
           buffer.WriteLine(blob);
           foreach (MIMEMessage message in Message.MIMEMessages) {
             buffer.WriteLine(bound);
-            byte[] mss = message.MessageSource;
+            byte[] partSource = message.MessageSource;
             // Each part source is written without a line break of its own; the next delimiter
             // supplies one.
-            buffer.Write(mss);
+            buffer.Write(partSource);
           }
           // The closing delimiter is the boundary followed by "--".
-          buffer.WriteLine(bmss);
+          buffer.WriteLine(lastBound);
           return buffer.ReadAll();
         }
         else {

@@ -225,9 +225,9 @@ namespace Garvalia.Net.RFC.MIME
 			}
 			// Used when no listed loader reports Loadable, so every body still goes through some
 			// loader.
-			IMIMEContentLoader loader2 = new DefaultMIMEContentLoader();
-			loader2.SetMessage(this);
-			base.FromBodySource(loader2.LoadToContent(source));
+			IMIMEContentLoader defaultLoader = new DefaultMIMEContentLoader();
+			defaultLoader.SetMessage(this);
+			base.FromBodySource(defaultLoader.LoadToContent(source));
 		}
 
 		/// <summary>
@@ -246,9 +246,9 @@ namespace Garvalia.Net.RFC.MIME
 				if (loader.Loadable)
 					return loader.LoadFromContent(base.ToBodySource());
 			}
-			IMIMEContentLoader loader2 = new DefaultMIMEContentLoader();
-			loader2.SetMessage(this);
-			return loader2.LoadFromContent(base.ToBodySource());
+			IMIMEContentLoader defaultLoader = new DefaultMIMEContentLoader();
+			defaultLoader.SetMessage(this);
+			return defaultLoader.LoadFromContent(base.ToBodySource());
 		}
 
 		/// <summary>
