@@ -229,16 +229,16 @@ namespace Garvalia.Net.RFC.Entities
             {
                 for( int n = 0 ; n < Count ; n++ )
                 {
-                    RFCMsgId   mailbox = this[n];
+                    RFCMsgId   msgid = this[n];
 
                     // Folds before an identifier that would carry the current line past
                     // MaxLineLength. No check is made for a fold that is already there.
-                    if(     ( buffer.LastLineLength + mailbox.MsgIdSource.Length ) > MaxLineLength )
+                    if(     ( buffer.LastLineLength + msgid.MsgIdSource.Length ) > MaxLineLength )
                     {
                         buffer.Write( RFCAscii.FoldingWhiteSpace );
                     }
 
-                    buffer.Write( mailbox.MsgIdSource );
+                    buffer.Write( msgid.MsgIdSource );
 
                     if( n != ( Count - 1 ) )
                     {

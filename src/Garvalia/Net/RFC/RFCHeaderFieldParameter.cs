@@ -227,12 +227,12 @@ namespace Garvalia.Net.RFC
 				// Empty items, for example from ";;" or a trailing ';', are dropped.
 				if (item.Length>0)
 				{
-					RFCHeaderFieldParameter nme = 
+					RFCHeaderFieldParameter parameter = 
 						new RFCHeaderFieldParameter(encoding);
 
-					nme.ParameterSource=item;				
+					parameter.ParameterSource=item;				
 					
-					paramList.Add(nme);
+					paramList.Add(parameter);
 				}
 			}
 

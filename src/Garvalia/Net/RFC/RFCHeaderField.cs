@@ -153,9 +153,9 @@ namespace Garvalia.Net.RFC
 
                 for( int n = 0 ; n < CRLFs.Count ; n++ )
                 {
-                    byte[]  words8  = CRLFs[n];
+                    byte[]  line  = CRLFs[n];
                     if(     n > 0 && 
-                            !RFCAscii.IsLwsp_char( words8[0] ) )
+                            !RFCAscii.IsLwsp_char( line[0] ) )
                     {
                         throw new RFCException( StringProvider.GetString( "5040210014" ), "2822" );
                     }

@@ -111,13 +111,13 @@ namespace Garvalia.Net.RFC.Entities
                     // Exactly one "@" outside brackets is accepted; none or several throw.
                     if ( parts.Count == 2 )
                     {
-                        ITransform trans1 = new RFCTransform(RFCParseModeFlags.ParseLocalPart);
-                        ITransform trans2 = new RFCTransform(RFCParseModeFlags.ParseDomain);
+                        ITransform localPartTransform = new RFCTransform(RFCParseModeFlags.ParseLocalPart);
+                        ITransform domainTransform = new RFCTransform(RFCParseModeFlags.ParseDomain);
 
                         // The decode results are discarded; the raw parts are stored, so only an
                         // exception from Decode has any effect.
-                        trans1.Decode( parts[0] );
-                        trans2.Decode( parts[1] );
+                        localPartTransform.Decode( parts[0] );
+                        domainTransform.Decode( parts[1] );
 
                         this._LocalPart = parts[0];
                         this._Domain = parts[1];

@@ -25,10 +25,10 @@ namespace Garvalia.Net.RFC {
 		/// not parse stays raw and leaves MsgIdList null.
 		/// </summary>
 		protected override void FromBodySource(byte[] source) {
-			RFCMsgIdList obj = CreateMsgIdList();
-			obj.MsgIdListSource = source;
-			if (obj.IsInitialized())
-				_MsgIdList = obj;
+			RFCMsgIdList list = CreateMsgIdList();
+			list.MsgIdListSource = source;
+			if (list.IsInitialized())
+				_MsgIdList = list;
 			else {
 				_MsgIdList = null;
 				base.FromBodySource(source);

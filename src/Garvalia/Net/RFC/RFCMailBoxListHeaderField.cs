@@ -24,15 +24,15 @@ namespace Garvalia.Net.RFC {
 		} // GetObjectData
 
 		protected override void FromBodySource(byte[] source) {
-			RFCMailBoxList obj = CreateMailBoxList();
+			RFCMailBoxList mailBoxList = CreateMailBoxList();
 			// The mailbox list is given the line length left after the field name and ": ", e.g.
 			// 76 - (4 + 2) = 70 for "From". NameSource must already be set.
-			obj.MaxLineLength = MaxLineLength - (NameSource.Length + 2);
-			obj.MailBoxListSource = source;
+			mailBoxList.MaxLineLength = MaxLineLength - (NameSource.Length + 2);
+			mailBoxList.MailBoxListSource = source;
 			// If the body does not parse as a mailbox list, it is kept as plain body and
 			// MailBoxList stays null.
-			if (obj.IsInitialized())
-				_MailBoxList = obj;
+			if (mailBoxList.IsInitialized())
+				_MailBoxList = mailBoxList;
 			else {
 				_MailBoxList = null;
 				base.FromBodySource(source);

@@ -18,7 +18,7 @@ namespace Garvalia.Net.RFC
 		public override byte[] ReadLine()
 		{
 			byte[] line;
-			ByteBuffer tmp = new ByteBuffer();
+			ByteBuffer joined = new ByteBuffer();
 			// Joins a logical header line from its folded physical lines: a line that is followed
 			// by a space or tab continues on the next one.
 			while(true) {
@@ -27,19 +27,19 @@ namespace Garvalia.Net.RFC
 					// Can't read
 					return null;
 				}
-				tmp.Write(line);
+				joined.Write(line);
 				// RemainBytes is checked first so that peeking never reads past the end of the
 				// buffer on the last line.
 				if(this.RemainBytes > 0 && RFCAscii.IsLwsp_char((byte)this.GetNextByte())) {
 					// The line break is dropped and one folding white space is written in its
 					// place, so the continued text stays separated.
-					tmp.Write(RFCAscii.FoldingWhiteSpace);
+					joined.Write(RFCAscii.FoldingWhiteSpace);
 				}else {
 					break;
 				}
 			}
 
-			return tmp.ReadAll();
+			return joined.ReadAll();
 		}
 	}
 }

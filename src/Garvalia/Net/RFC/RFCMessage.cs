@@ -230,22 +230,22 @@ namespace Garvalia.Net.RFC
 
 					while((data=source.ReadByte())!=-1)
 					{
-						byte charactor=(byte)data;
+						byte character=(byte)data;
 
-						if (charactor==Ascii.CR)
+						if (character==Ascii.CR)
 						{
-							target.Write(charactor);
+							target.Write(character);
 							if (source.GetNextByte()!=Ascii.LF)
 								target.Write(Ascii.LF);
 						}
-						else if (charactor==Ascii.LF)
+						else if (character==Ascii.LF)
 						{
 							if (target.GetLast()!=Ascii.CR)
 								target.Write(Ascii.CR);
-							target.Write(charactor);
+							target.Write(character);
 						}
 						else
-							target.Write(charactor);
+							target.Write(character);
 					}
 					return target.ReadAll();
 				}

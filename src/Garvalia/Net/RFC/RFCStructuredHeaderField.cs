@@ -247,35 +247,35 @@ namespace Garvalia.Net.RFC
 
 		protected override byte[] ToHeaderFieldSource()
 		{
-			int writedLength=0;
+			int writtenLength=0;
 			
 			ByteBuffer sourceBuffer=new ByteBuffer();
 			sourceBuffer.Write(base.ToHeaderFieldSource());
-			writedLength=sourceBuffer.Length;
+			writtenLength=sourceBuffer.Length;
 
 			foreach(RFCHeaderFieldParameter item in _Params)
 			{
 				sourceBuffer.Write(new byte[]{
 					RFCAscii.SemiColon,
 					RFCAscii.Space});
-				writedLength+=2;
+				writtenLength+=2;
 
 				using (ByteBuffer paramBuffer=new ByteBuffer(item.ParameterSource))
 				{
 					// If "; " plus the parameter would pass 76 bytes, a folding white space is
 					// inserted before it and the count restarts; the parameter written is then
 					// counted.
-					if (writedLength+paramBuffer.Length>76)
+					if (writtenLength+paramBuffer.Length>76)
 					{
 						if (!paramBuffer.StartsWith(new byte[]{
 							Ascii.CR,Ascii.LF}))
 						{
 							sourceBuffer.Write(
 								RFCAscii.FoldingWhiteSpace);
-							writedLength=0;
+							writtenLength=0;
 						}
 					}
-					writedLength+=paramBuffer.Length;
+					writtenLength+=paramBuffer.Length;
 					sourceBuffer.Write(paramBuffer.ReadAll());
 				}
 			}
