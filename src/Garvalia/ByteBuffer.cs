@@ -500,7 +500,7 @@ namespace Garvalia
 			// ストリップするバイトがなければ何もしない
 			if(stripBytes == null) throw new ArgumentException(StringProvider.GetString("1040890009"),"stripbytes") ;
 			if(_Buffer == null && _Stream == null) return;
-			int readCount = 0;
+			int keptCount = 0;
 			// ストリップ結果を格納するbyte[]
 			byte[] buff = new byte[WrittenBytes];
 			for(int i=0;i<WrittenBytes;i++)
@@ -510,15 +510,15 @@ namespace Garvalia
 				// stripBytes acts as a set. Every byte equal to any of its members is dropped.
 				if(Array.IndexOf(stripBytes,b,0,stripBytes.Length) == -1)
 				{
-					buff[readCount] = b;
+					buff[keptCount] = b;
 					// 保存する位置をひとつ増やす
-					readCount++;
+					keptCount++;
 				}
 			}
-			byte[] buff2 = new byte[readCount];
-			Array.Copy(buff,0,buff2,0,readCount);
+			byte[] kept = new byte[keptCount];
+			Array.Copy(buff,0,kept,0,keptCount);
 			Reset();
-			Write(buff2);
+			Write(kept);
 		}
 		/// <summary>
 		/// 指定した位置のバイトを取得します。
@@ -689,8 +689,7 @@ namespace Garvalia
 			else if(size == 0)
 			{
 				// 0バイトを読出し場合は、何もせずに返す
-				byte[] b2 = new byte[0];
-				return b2;
+				return new byte[0];
 			}
 			else
 			{
